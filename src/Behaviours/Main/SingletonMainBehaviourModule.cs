@@ -1,0 +1,43 @@
+using UnityEngine;
+
+namespace Priravia.Behaviours.Main
+{
+    public abstract class SingletonMainBehaviourModule<T> : MainBehaviourModule where T : SingletonMainBehaviourModule<T>
+    {
+        public static T Instance { get; private set; }
+
+        public static bool Destroyed
+        {
+            get { return Instance == null; }
+        }
+
+        public static GameObject GameObject
+        {
+            get { return Instance.gameObject; }
+        }
+
+        protected sealed override void Do1_Awake()
+        {
+            // The last instance to wake becomes Instance; any earlier one is replaced without
+            // notice.
+            Instance = (T)this;
+            Do2_Awake();
+        }
+
+        protected sealed override void OnDestroy()
+        {
+            // Clears Instance even if another object took over since, so Destroyed then reads
+            // true.
+            Instance = null;
+            Do1_OnDestroy();
+        }
+
+        public void SetInstance() {
+            Instance = (T)this;
+        }
+
+        protected virtual void Do2_Awake() { }
+
+        protected virtual void Do1_OnDestroy() { }
+    }
+}

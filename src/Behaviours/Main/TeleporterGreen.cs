@@ -1,0 +1,3 @@
+namespace Priravia.Behaviours.Main {
+	public class TeleporterGreen : Teleporter<TeleporterGreen> { }
+}

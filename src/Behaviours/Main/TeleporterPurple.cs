@@ -1,0 +1,3 @@
+namespace Priravia.Behaviours.Main {
+	public class TeleporterPurple : Teleporter<TeleporterPurple> { }
+}

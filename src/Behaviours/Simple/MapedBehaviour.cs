@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using Priravia.Engine.Tools;
+using UnityEngine;
+
+namespace Priravia.Behaviours.Simple
+{
+	/// <summary>
+	/// Keeps a static map from GetKey() to each live instance. Keys must be unique per V.
+	/// </summary>
+	public abstract class MapedBehaviour<K, V> : MonoBehaviour, IDictionaryValue<K> where V : MapedBehaviour<K, V>
+	{
+		protected static readonly Dictionary<K, V> instances = new Dictionary<K, V>();
+
+		public static V Get(K key)
+		{
+			// Throws KeyNotFoundException when the key is not registered.
+			return instances[key];
+		}
+
+		protected void Awake()
+		{
+			// A duplicate key is logged and that object skips Do1_Awake.
+			if (!instances.ContainsKey(GetKey()))
+			{
+				instances.Add((V)this);
+				Do1_Awake();
+			}
+			else
+			{
+				Debug.LogError(GetType().Name + " dictionary already contains a value with key '" + GetKey() + "'.");
+			}
+		}
+
+		protected virtual void Do1_Awake() { }
+
+		protected void OnDestroy()
+		{
+			// Removes by key, so destroying a rejected duplicate also unregisters the original
+			// holding that key.
+			instances.Remove(GetKey());
+			Do1_OnDestroy();
+		}
+
+		protected virtual void Do1_OnDestroy() { }
+
+		public abstract K GetKey();
+
+	}
+}

@@ -1,0 +1,9 @@
+namespace Priravia.Engine.Save
+{
+	public class DemoProgressData : AbstractProgressData<DemoProgressData>
+	{
+		public DemoProgressData() : base("DemoProgress")
+		{
+		}
+	}
+}

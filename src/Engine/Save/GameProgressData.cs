@@ -1,0 +1,9 @@
+namespace Priravia.Engine.Save
+{
+	public class GameProgressData : AbstractProgressData<GameProgressData>
+	{
+		public GameProgressData() : base("GameProgress")
+		{
+		}
+	}
+}

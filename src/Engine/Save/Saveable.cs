@@ -1,0 +1,70 @@
+using System;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.IO;
+using Priravia.Engine.Tools;
+using Priravia.Behaviours.Simple;
+using Priravia.Engine.Platforms;
+
+namespace Priravia.Engine.Save
+{
+	public abstract class Saveable<T, C> : SimpleManualSingleton<T>
+		where T : Saveable<T, C>, new()
+		where C : SaveDataContainer, new()
+	{
+		private readonly string filePath;
+
+		protected Saveable(string fileName)
+		{
+			filePath = SingletonBehaviour<Platform>.Instance.SaveDirectoryPath() + "/" + fileName + ".dat";
+			SingletonBehaviour<Platform>.Instance.CheckSaveDirectory();
+
+			if(!Load()) {
+				Container = new C();
+				Container.MarkAsOutdated();
+			}
+
+			if(Container.Outdated) {
+				Save();
+			}
+		}
+
+		protected C Container { get; private set; }
+
+		private bool Load()
+		{
+			bool success = false;
+			try {
+				using(FileStream stream = File.Open(filePath, FileMode.Open)) {
+					BinaryFormatter formatter = new BinaryFormatter();
+					Container = (C)formatter.Deserialize(stream);
+					UnityEngine.Debug.Log("Successfully loaded file '" + filePath + "'.");
+					success = true;
+				}
+			}
+			catch(FileNotFoundException e) { UnityEngine.Debug.LogWarning(e.Message); }
+			catch(Exception e) { UnityEngine.Debug.LogException(e); }
+			return success;
+		}
+
+		public bool Save()
+		{
+			bool success = false;
+			try {
+				using(FileStream stream = File.Open(filePath, FileMode.Create)) {
+					BinaryFormatter formatter = new BinaryFormatter();
+					formatter.Serialize(stream, Container);
+					UnityEngine.Debug.Log("Successfully saved file '" + filePath + "'.");
+					success = true;
+				}
+			}
+			catch(Exception e) { UnityEngine.Debug.LogException(e); }
+			return success;
+		}
+
+		public void Reset()
+		{
+			Container = new C();
+			Save();
+		}
+	}
+}

@@ -1,0 +1,62 @@
+namespace Priravia.Layouts.Levels
+{
+	using Priravia.Behaviours.Main;
+	using Priravia.Behaviours.Simple;
+	using Priravia.Engine.Core;
+	using Priravia.Engine.Dialogs;
+	using System.Collections.Generic;
+	using UnityEngine;
+
+	/// <summary>
+	/// Level whose in-game dialog spawns its own Bou, plays three lines from the raised position,
+	/// then returns Bou and destroys it.
+	/// </summary>
+	public class Level_M_3_B1 : Level
+	{
+		public Level_M_3_B1(World world, string levelName, LevelLink2D prevLevel1, SoundSettings soundSettings,
+			bool isIncludedInDemo, LevelScoreSettings scoreSettings)
+			: base(world, levelName, prevLevel1, soundSettings, isIncludedInDemo, scoreSettings, true) { }
+
+		protected sealed override IEnumerable<object> InGameDialogScript()
+		{
+			// This Bou is a fresh instance owned by this script, so it must be destroyed at the
+			// end.
+			Bou bou = Layout.CreateGameObject("Prefabs/InGame/Bou").GetComponent<Bou>();
+
+			// Teleportation Bou into position
+			bou.SetPosition(BouPosition.SafeGet(0));
+			DialogText dialog = DialogText.Instance;
+			dialog.VerticalVarActive = true;
+
+			// Bou is placed before the layout becomes visible so it never appears to jump on
+			// screen.
+			yield return new WaitUntil(LayoutFader.Instance.IsLayoutVisible);
+
+			// Moving bou into up position
+			bou.MoveToward(BouPosition.SafeGet(1));
+			yield return new WaitWhile(bou.IsMoving);
+
+			// Dialogue in up position
+			dialog.BouSays("Level M 3-B1 D1", DialogPosition.SafeGet(0), new BouDialogParams(true, 
+				"Sfx/Cutscene/BouTalk", 2.5f, 0.5f, 0.5f));
+			// Each line blocks the script until the dialog advances; the lines always play in
+			// order.
+			yield return dialog.WaitUntilNextDialog();
+
+			dialog.BouSays("Level M 3-B1 D2", DialogPosition.SafeGet(0), new BouDialogParams(true, 
+				"Sfx/Cutscene/BouTalk", 2.5f, 0.5f, 0.5f));
+			yield return dialog.WaitUntilNextDialog();
+
+			dialog.BouSays("Level M 3-B1 D3", DialogPosition.SafeGet(0), new BouDialogParams(true, 
+				"Sfx/Cutscene/BouTalk", 2.5f, 0.5f, 0.5f));
+			yield return dialog.WaitUntilNextDialog();
+
+			// Moving Bou back into original position
+			bou.MoveToward(BouPosition.SafeGet(0));
+			yield return new WaitWhile(bou.IsMoving);
+
+			// Destroying bou
+			Object.Destroy(bou.gameObject);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Priravia.StateMachines
+{
+    /// <summary>
+    /// Animator state that raises StandardStateBehaviour enter and exit events.
+    /// </summary>
+    public class JellyfishStateIdle : StandardStateBehaviour { }
+}
