@@ -1,0 +1,43 @@
+// Stand-in for Steamworks.NET: a handler registered for one kind of Steam callback.
+using System.Collections.Generic;
+
+namespace Steamworks
+{
+    /// <summary>
+    /// Create registers a handler for callbacks of type T; SteamAPI.RunCallbacks calls every
+    /// registered handler with each queued T.
+    /// </summary>
+    public sealed class Callback<T>
+    {
+        public delegate void DispatchDelegate(T param);
+
+        private static readonly List<Callback<T>> registered = new List<Callback<T>>();
+
+        private readonly DispatchDelegate func;
+
+        private Callback(DispatchDelegate func)
+        {
+            this.func = func;
+        }
+
+        public static Callback<T> Create(DispatchDelegate func)
+        {
+            Callback<T> callback = new Callback<T>(func);
+            registered.Add(callback);
+            return callback;
+        }
+
+        public void Unregister()
+        {
+            registered.Remove(this);
+        }
+
+        internal static void Dispatch(T data)
+        {
+            foreach (Callback<T> callback in registered.ToArray())
+            {
+                callback.func(data);
+            }
+        }
+    }
+}

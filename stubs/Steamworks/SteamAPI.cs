@@ -1,0 +1,47 @@
+// Stand-in for Steamworks.NET: the Steam API's start, stop and callback delivery.
+using System;
+using System.Collections.Generic;
+
+namespace Steamworks
+{
+    /// <summary>
+    /// There is no Steam client here: Init always succeeds, as for a signed-in user. Results are
+    /// queued as callbacks and delivered to the handlers made by Callback&lt;T&gt;.Create when
+    /// RunCallbacks is called (the SteamManager does so every frame).
+    /// </summary>
+    public static class SteamAPI
+    {
+        private static readonly Queue<Action> pendingCallbacks = new Queue<Action>();
+
+        internal static bool Initialized { get; private set; }
+
+        public static bool Init()
+        {
+            Initialized = true;
+            return true;
+        }
+
+        public static void Shutdown()
+        {
+            Initialized = false;
+            pendingCallbacks.Clear();
+        }
+
+        /// <summary>
+        /// Delivers the callbacks queued so far, oldest first.
+        /// </summary>
+        public static void RunCallbacks()
+        {
+            int count = pendingCallbacks.Count;
+            for (int i = 0; i < count; i++)
+            {
+                pendingCallbacks.Dequeue()();
+            }
+        }
+
+        internal static void QueueCallback<T>(T data)
+        {
+            pendingCallbacks.Enqueue(() => Callback<T>.Dispatch(data));
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine: PointerEventData, what a pointer event tells its handlers.
+namespace UnityEngine.EventSystems
+{
+    public class PointerEventData
+    {
+        public enum InputButton
+        {
+            Left,
+            Right,
+            Middle
+        }
+
+        /// <summary>The mouse button of the event; Left for a touch or a plain move.</summary>
+        public InputButton button { get; set; } = InputButton.Left;
+    }
+}

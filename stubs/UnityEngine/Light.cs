@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: Light, a light component that keeps its settings (nothing is lit).
+namespace UnityEngine
+{
+    public class Light : Behaviour
+    {
+        public Color color { get; set; } = Color.white;
+
+        public float intensity { get; set; } = 1f;
+
+        public float range { get; set; } = 10f;
+    }
+}

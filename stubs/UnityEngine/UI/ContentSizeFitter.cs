@@ -1,0 +1,23 @@
+// Stand-in for the Unity engine: ContentSizeFitter, which would size a UI object to its content; here it keeps its settings.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode
+        {
+            Unconstrained,
+            MinSize,
+            PreferredSize
+        }
+
+        [SerializeField] private FitMode horizontalFitValue = FitMode.Unconstrained;
+
+        public FitMode horizontalFit
+        {
+            get { return horizontalFitValue; }
+            set { horizontalFitValue = value; }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Unity engine: Graphic, the base of the drawn UI components, keeping its colour (nothing is drawn).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField] private Color colorValue = Color.white;
+
+        public Color color
+        {
+            get { return colorValue; }
+            set { colorValue = value; }
+        }
+
+        /// <summary>The object's Transform, which is a RectTransform on a UI object.</summary>
+        public RectTransform rectTransform => transform as RectTransform;
+    }
+}
