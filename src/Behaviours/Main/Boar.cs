@@ -1,4 +1,4 @@
-using Priravia.Engine.Platforms.Achievement;
+using static Priravia.Engine.Platforms.Achievement;
 using Priravia.Engine.Tools;
 using Priravia.StateMachines;
 using UnityEngine;

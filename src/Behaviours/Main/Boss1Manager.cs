@@ -6,7 +6,6 @@ using Priravia.Behaviours.Main;
 using Priravia.Behaviours.Move;
 using Priravia.Behaviours.Simple;
 using Priravia.Behaviours.Other;
-using Priravia.Behaviours.Variations;
 using Priravia.Engine.Core;
 using Priravia.Engine.Dialogs;
 using Priravia.Engine.Tools;

@@ -126,8 +126,8 @@ namespace Priravia.Behaviours.Main
         public void StartVariations()
         {
             Active = true;
-            horizontalVar.ResetVariationAndActivate(forceStart: false, resetAmplitude: true);
-            verticalVar.ResetVariationAndActivate(forceStart: false, resetAmplitude: true);
+            horizontalVar.ResetVariationAndActivate(false, true);
+            verticalVar.ResetVariationAndActivate(false, true);
             MoveTo.StopMoving -= new GameEngineAction(StartVariations);
         }
 

@@ -9,7 +9,6 @@ using Priravia.Engine.Core;
 using Priravia.Engine.Dialogs;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Other;
-using Priravia.Behaviours.Sound;
 using Priravia.Engine.Tools;
 using Priravia.Behaviours.Move;
 using Priravia.Behaviours.Variation;
@@ -301,7 +300,7 @@ namespace Priravia.Behaviours.Main
             kora.FadeIn(3);
             yield return timer.WaitFor(2);
 
-            dialog.NaratorSays("Level S 2-H D1", new DialogCoords(mainCamera.GetPosition(0.05F, 0.8F), 0.5F, 0F, verticalInterlining: 10), new DialogParams(true, null, 3f, 1f, 1f));
+            dialog.NaratorSays("Level S 2-H D1", new DialogCoords(mainCamera.GetPosition(0.05F, 0.8F), 0.5F, 0F), new DialogParams(true, null, 3f, 1f, 1f));
             yield return new WaitUntil(kora.IsFading);
 
             kora.GoSitting();

@@ -488,7 +488,7 @@ namespace Priravia.Behaviours.Main
             skipMessage = Layout.GetSkipMessage();
             // This resets the bar to its starting split before the beams appear.
             LaserFightProgress = INITIAL_PROGRESS;
-            bou.MoveToward(this.bouShieldOpacityFade.transform.position.ToVector2());
+            bou.MoveToward(this.bouShieldOpacityFade.transform.position.To2D());
             yield return new WaitWhile(() => bou.IsMoving());
 
             dialog.BouSays("Level S 3-Ge D1",
@@ -806,8 +806,8 @@ namespace Priravia.Behaviours.Main
             Singleton<GameEngine>.Instance.CurrentMusic = null;
 
             // Interrupt sounds and effects from the fight
-            StopSound("Sfx/Boss3b/OrbCharge", this.shadowOrbOpacityFade.gameObject);
-            StopSound("Sfx/Boss3b/OrbExplosion");
+            this.StopSound("Sfx/Boss3b/OrbCharge", this.shadowOrbOpacityFade.gameObject);
+            this.StopSound("Sfx/Boss3b/OrbExplosion");
             superAttackColorFade.gameObject.layer = (int)Layer.Default;
             superAttackColorFade.FadeOut(0.5f);
             superAttackParticles.SetEmissionEnabled(false);
@@ -826,8 +826,8 @@ namespace Priravia.Behaviours.Main
 
             SingletonBehaviour<LayoutSoundsManager>.Instance.StopLayoutSound(
                 "Sfx/Boss3b/LaserClash", null);
-            StopSound("Sfx/Boss3b/BouStrike");
-            PlaySound("Sfx/Boss3b/LaserEnd");
+            this.StopSound("Sfx/Boss3b/BouStrike");
+            this.PlaySound("Sfx/Boss3b/LaserEnd");
             laserClashParticles.SetEmissionEnabled(false, true);
             bouLaser.FinalFade(LASER_DISAPEAR_TIME);
             yield return new WaitWhile(bouLaser.IsFading);
@@ -847,7 +847,7 @@ namespace Priravia.Behaviours.Main
                 DialogPosition.SafeGet(0),
                 new BouDialogParams(true, "Sfx/Cutscene/BouTalk", 1f, 0.5f, 0.5f));
             // Boss shrinking
-            PlaySound("Sfx/Boss3b/BossCollapse");
+            this.PlaySound("Sfx/Boss3b/BossCollapse");
             bossLaserChargeParticles.SetEmissionEnabled(true);
 
             var sprites = bossBody.GetComponentsInChildren<SpriteRenderer>();
@@ -894,7 +894,7 @@ namespace Priravia.Behaviours.Main
             // fade works in local coordinates.
             this.bouFinalPositionFade.MaxValue =
                 this.bouFinalFader.parent.InverseTransformPoint(
-                    BouPosition.SafeGet(1)).ToVector2();
+                    BouPosition.SafeGet(1)).To2D();
             this.bouFinalPositionFade.FadeIn(BOU_SHIELD_MOVE_TIME * 3f);
             yield return new WaitWhile(this.bouFinalPositionFade.IsFading);
 
@@ -927,7 +927,7 @@ namespace Priravia.Behaviours.Main
                 this.bouShieldSizeFade.CustomCurve;
             this.bouFinalPositionFade.MaxValue =
                 this.bouFinalFader.parent.InverseTransformPoint(
-                    BouPosition.SafeGet(2)).ToVector2();
+                    BouPosition.SafeGet(2)).To2D();
             this.bouFinalPositionFade.FadeIn(BOU_SHIELD_MOVE_TIME);
 
             yield return new WaitWhile(this.bouFinalPositionFade.IsFading);
@@ -942,7 +942,7 @@ namespace Priravia.Behaviours.Main
 
             yield return new WaitWhile(bou.IsFading);
 
-            StopSound("Sfx/Boss3b/BossCollapse");
+            this.StopSound("Sfx/Boss3b/BossCollapse");
             this.PlaySound("Sfx/Boss3b/FinalExplosion");
 
             Destroy(bou.gameObject);

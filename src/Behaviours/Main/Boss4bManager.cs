@@ -2,7 +2,7 @@ using Priravia.Behaviours.AttackPatterns;
 using Priravia.Behaviours.Simple;
 using Priravia.Engine.Core;
 using Priravia.Engine.Dialogs;
-using Priravia.Engine.Platforms.Achievement;
+using static Priravia.Engine.Platforms.Achievement;
 using Priravia.Engine.Tools;
 using Priravia.Timers;
 using System.Collections.Generic;

@@ -130,9 +130,9 @@ namespace Priravia.Behaviours.Main
 			if (Instance == null) { Instance = this; }
 
 			verticalVar = GetComponent<VerticalVariation>();
-			Transform groupChild = transform.GetChildWithTag(UnityTag.TextChild);
+			Transform groupChild = transform.GetChildWithTag(Tag.TextChild);
 			groupFade = groupChild.GetComponent<CanvasGroupFade>();
-			Transform textChild = groupChild.GetChildWithTag(UnityTag.TextChild);
+			Transform textChild = groupChild.GetChildWithTag(Tag.TextChild);
 			textComponent = textChild.GetComponent<Text>();
 			textRect = textChild.GetComponent<RectTransform>();
 			textFitter = textChild.GetComponent<ContentSizeFitter>();
@@ -140,7 +140,7 @@ namespace Priravia.Behaviours.Main
 			colorFade = textChild.GetComponent<UiTextColorFade>();
 			// The crystal is the grandchild tagged AnimatedSprite under the text child; both
 			// levels must carry that tag or this throws.
-			Transform crystalChild = textChild.GetChildWithTag(UnityTag.AnimatedSprite).GetChildWithTag(UnityTag.AnimatedSprite);
+			Transform crystalChild = textChild.GetChildWithTag(Tag.AnimatedSprite).GetChildWithTag(Tag.AnimatedSprite);
 			crystalOpacityFade = crystalChild.GetComponent<UiImageOpacityFade>();
 			crystalAnimator = crystalChild.GetComponent<Animator>();
 

@@ -83,11 +83,11 @@ namespace Priravia.Behaviours.Main
 		{
 			// Registered in the static list for the whole object lifetime; OnDestroy removes it.
 			instances.Add(this);
-			Transform spriteChild = this.GetChildWithTag(UnityTag.AnimatedSprite);
+			Transform spriteChild = this.GetChildWithTag(Tag.AnimatedSprite);
 			spriteOpacityVar = spriteChild.GetComponent<OpacityVariation>();
 			spriteFade = spriteChild.GetComponent<SpriteOpacityFade>();
 			spriteFade.FadeComplete += OnSpriteFadeComplete;
-			Transform particlesChild = this.GetChildWithTag(UnityTag.ParticlesChild);
+			Transform particlesChild = this.GetChildWithTag(Tag.ParticlesChild);
 			foreach (Transform particles in particlesChild)
 			{
 				orbFades.Add(particles.GetComponent<SpriteOpacityFade>());
@@ -118,7 +118,7 @@ namespace Priravia.Behaviours.Main
 			// Lighting a lantern turns every other lantern off first, so at most one stays
 			// activated. Walls of the same colour then release their fireflies, and the rest take
 			// theirs back.
-			if (!Activated && collider.gameObject.CompareTag(UnityTag.PlayerCollider))
+			if (!Activated && collider.gameObject.CompareTag(Tag.PlayerCollider))
 			{
 				foreach (FireflyLantern lantern in Lanterns)
 				{

@@ -83,7 +83,7 @@ namespace Priravia.Behaviours.Main
 
 		protected override sealed void Do1_Awake()
 		{
-			Transform colliderChild = this.GetChildWithTag(UnityTag.ColliderChild);
+			Transform colliderChild = this.GetChildWithTag(Tag.ColliderChild);
 			verticalVar = colliderChild.GetComponent<VerticalVariation>();
 			angleVar = colliderChild.GetComponent<AngleVariation>();
 			// Travel range runs from the start height by moveY in either direction: moveY -3 at y

@@ -1,5 +1,4 @@
 using Priravia.Behaviours.Fading;
-using Priravia.Behaviours.Shadows;
 using Priravia.Engine.Tools;
 using Fabric;
 using UnityEngine;

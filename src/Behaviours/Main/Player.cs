@@ -1216,7 +1216,7 @@ namespace Priravia.Behaviours.Main
                 {
                     // The player dies when a solid box collider touching it ends up containing it,
                     // that is when a platform closes over it.
-                    if (collider.gameObject.activeInHierarchy && collider.ContainsObject(this))
+                    if (collider.gameObject.activeInHierarchy && collider.transform.ContainsObject(this))
                     {
                         Die();
                     }

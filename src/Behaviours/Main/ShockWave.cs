@@ -12,12 +12,12 @@ namespace Priravia.Behaviours.Main
     public class ShockWave : MainBehaviourModule
     {
         [SerializeField]
-        private LayerEnum activeLayer;
+        private Layer activeLayer;
 
         private SpriteOpacityFade opacityFade;
         private SizeFade sizeFade;
 
-        private LayerEnum inactiveLayer;
+        private Layer inactiveLayer;
 
         protected override bool StartsActive() {
             return true;
@@ -28,7 +28,7 @@ namespace Priravia.Behaviours.Main
 
             opacityFade = GetComponent<SpriteOpacityFade>();
             // The layer set in the scene is kept as the resting layer to return to after a wave.
-            inactiveLayer = (LayerEnum)gameObject.layer;
+            inactiveLayer = (Layer)gameObject.layer;
 
             Do2_Awake();
         }

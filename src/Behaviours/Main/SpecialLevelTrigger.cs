@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Priravia.Engine.Modules;
 
 namespace Priravia.Behaviours.Main {
 	public abstract class SpecialLevelTrigger : ListedMainBehaviourModule<SpecialLevelTrigger> {

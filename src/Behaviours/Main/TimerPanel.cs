@@ -32,7 +32,7 @@ namespace Priravia.Behaviours.Main {
 
 		public override sealed void Do1_Update() {
 			// The level timer freezes at completion, while the speedrun total keeps updating.
-			if (level.LevelState < Level.LevelStateValue.COMPLETE) {
+			if (level.LevelState < LevelState.LevelComplete) {
 				timerText.SetText(level.LevelTimer.TimeSinceStarted.ToMinSecMil());
 			}
 			// "(!) " marks a speedrun that did not start normally.

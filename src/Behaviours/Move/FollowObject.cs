@@ -1,5 +1,4 @@
 using UnityEngine;
-using Priravia.Engine.Modules;
 using Priravia.Engine.Tools;
 
 namespace Priravia.Behaviours.Move {

@@ -196,7 +196,7 @@ namespace Priravia.Behaviours.Variation {
 			this.CurrentValue = value;
 		}
 
-		public void ResetVariationAndActivate(bool resetCycle, bool keepPosition = true) {
+		public void ResetVariationAndActivate(bool resetCycle = false, bool keepPosition = true) {
 			this.ResetVariation(resetCycle, keepPosition);
 			this.Active = true;
 		}

@@ -1,4 +1,3 @@
-using Priravia.Behaviours.Common;
 using Priravia.Timers;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using InControl;
+using System.Linq;
 using Priravia.Engine.Save;
 using Priravia.Engine.Tools;
 

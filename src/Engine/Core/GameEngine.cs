@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Fabric;
 
 using Priravia.Behaviours.Simple;
-using Priravia.Behaviours.Data;
 using Priravia.Behaviours.Fading;
 using Priravia.Engine.Control;
 using Priravia.Engine.Platforms;

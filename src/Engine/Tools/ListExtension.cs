@@ -111,6 +111,22 @@ namespace Priravia.Engine.Tools
             }
         }
 
+        /// <summary>
+        /// The element after the given one, the first after the last.
+        /// </summary>
+        public static T NextElement<T>(this IList<T> list, T element)
+        {
+            return list[(list.IndexOf(element) + 1) % list.Count];
+        }
+
+        /// <summary>
+        /// The element before the given one, the last before the first.
+        /// </summary>
+        public static T PreviousElement<T>(this IList<T> list, T element)
+        {
+            return list[(list.IndexOf(element) + list.Count - 1) % list.Count];
+        }
+
         public static T RandomElement<T>(this IList<T> list)
         {
             return list[list.RandomIndex()];

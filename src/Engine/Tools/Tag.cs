@@ -12,5 +12,7 @@ namespace Priravia.Engine.Tools
         public const string ParticlesChild = "ParticlesChild";
         public const string RealLightChild = "RealLightChild";
         public const string PlantorchLight = "Plantorch Light";
+        public const string PlayerCollider = "PlayerCollider";
+        public const string TextChild = "TextChild";
     }
 }

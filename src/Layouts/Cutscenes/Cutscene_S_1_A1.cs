@@ -3,7 +3,6 @@ using System.Linq;
 using Priravia.Behaviours;
 using Priravia.Behaviours.Main;
 using Priravia.Behaviours.Simple;
-using Priravia.Behaviours.Singles;
 using Priravia.Engine.Dialogs;
 using Priravia.Engine.Core;
 using Priravia.Layouts.Levels;
@@ -71,7 +70,7 @@ namespace Priravia.Layouts.Cutscenes
 			// FadeOut + FadeIn to White
 			GameEngine.Instance.CurrentAmbiance = "Ambiance/World1/Cutscene1";
 			Fabric.EventManager.Instance.PostEvent("Sfx/Cutscene/Flash", CutsceneSoundsManager.GameObject);
-			lf.FadeToWhite();
+			lf.FadeToWhite(0.5f);
 			skipMessage.FadeToBlack();
 			// Kora is moved and made visible only while the screen is fully white, so the jump
 			// from the floating pose is hidden.
@@ -87,12 +86,12 @@ namespace Priravia.Layouts.Cutscenes
 			kora.SetPosition(-10, -4);
 			kora.GoIdle();
 			kora.SetVisible();
-			lf.FadeOutLayer();
+			lf.FadeOutLayer(0.5f);
 			skipMessage.FadeToWhite();
 			yield return new WaitWhile(lf.IsFading);
 
 			dialog.NaratorSays("Cutscene S 1-A1 D2",
-				new DialogCoords(cam.GetPosition(0.9f, -0.6f)), new DialogParams(keepOnScreen: true, disappearDuration: 4));
+				new DialogCoords(cam.GetPosition(0.9f, -0.6f)), new DialogParams(fadeOutTime: 4));
 
 			Fabric.EventManager.Instance.PostEvent("Sfx/Cutscene/Help", Lora.GameObject);
 			kora.GoWalking();
@@ -132,17 +131,17 @@ namespace Priravia.Layouts.Cutscenes
 			// Ambiance is cleared while the screen fades to black and set to the next track only
 			// after the last line.
 			GameEngine.Instance.CurrentAmbiance = null;
-			lf.FadeInLayer();
+			lf.FadeInLayer(0.5f);
 			skipMessage.FadeToBlack();
 			yield return new WaitWhile(lf.IsFading);
 
 			// These lines use black text, which suits the white fade layer now covering the
 			// screen.
-			dialog.NaratorSays("Cutscene S 1-A1 D3", position: cam.GetPosition(0, 0.2f), color: Color.black);
+			dialog.NaratorSays("Cutscene S 1-A1 D3", new DialogCoords(cam.GetPosition(0, 0.2f), color: Color.black));
 			yield return dialog.WaitUntilNextDialog();
 			  
 			dialog.NaratorSays("Cutscene S 1-A1 D4", 
-				position: cam.GetPosition(-0.5f, 0.5f), color: Color.black);
+				new DialogCoords(cam.GetPosition(-0.5f, 0.5f), color: Color.black));
 			yield return dialog.WaitUntilNextDialog();
 
 			GameEngine.Instance.CurrentAmbiance = "Ambiance/World1/Cutscene2";

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Priravia.Behaviours;
 using Priravia.Behaviours.Main;
-using Priravia.Behaviours.Singles;
 using Priravia.Behaviours.Simple;
 using Priravia.Engine.Dialogs;
 using Priravia.Engine.Core;

@@ -61,7 +61,7 @@ namespace Priravia.Layouts.Levels
 			// the new value.
 			Portal.UpdatePortals();
 			Triggerable.TriggerObjectsWithTags(GATE_TAG);
-			MainCamera.Instance.Shake(intensity: 1);
+			MainCamera.Instance.Shake(1f, 1);
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Priravia.Behaviours;
 using Priravia.Behaviours.Main;
 using Priravia.Behaviours.Simple;
-using Priravia.Behaviours.Singles;
 using Priravia.Engine.Core;
 using UnityEngine;
 

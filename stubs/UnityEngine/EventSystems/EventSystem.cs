@@ -7,21 +7,21 @@ namespace UnityEngine.EventSystems
     /// Nothing is pointed at on its own here: the frame loop does not click. A test or the host
     /// sends a pointer event to an object with the static methods below; every enabled component
     /// of that object implementing the matching handler interface receives it, if the object is
-    /// active.
+    /// active. The event's position is the stand-in mouse's (Input.mousePosition).
     /// </summary>
     public class EventSystem : UIBehaviour
     {
         /// <summary>Presses a pointer button over the object (OnPointerDown); true if a handler received it.</summary>
         public static bool SendPointerDown(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
-            var eventData = new PointerEventData { button = button };
+            var eventData = new PointerEventData { button = button, position = Input.mousePosition };
             return Send<IPointerDownHandler>(target, handler => handler.OnPointerDown(eventData));
         }
 
         /// <summary>Moves the pointer onto the object (OnPointerEnter); true if a handler received it.</summary>
         public static bool SendPointerEnter(GameObject target)
         {
-            var eventData = new PointerEventData();
+            var eventData = new PointerEventData { position = Input.mousePosition };
             return Send<IPointerEnterHandler>(target, handler => handler.OnPointerEnter(eventData));
         }
 

@@ -12,5 +12,8 @@ namespace UnityEngine.EventSystems
 
         /// <summary>The mouse button of the event; Left for a touch or a plain move.</summary>
         public InputButton button { get; set; } = InputButton.Left;
+
+        /// <summary>Where the pointer is, in screen pixels.</summary>
+        public Vector2 position { get; set; }
     }
 }

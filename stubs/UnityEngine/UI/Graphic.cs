@@ -3,6 +3,8 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    /// <summary>A UI object's Transform is a RectTransform: adding a Graphic makes it one.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color colorValue = Color.white;

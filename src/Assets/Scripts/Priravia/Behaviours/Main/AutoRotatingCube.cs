@@ -1,5 +1,6 @@
 using Priravia.Engine.Tools;
 using System.Globalization;
+using System.Linq;
 
 namespace Assets.Scripts.Priravia.Behaviours.Main
 {
