@@ -1,11 +1,13 @@
 // Stand-in for Steamworks.NET: a handler registered for one kind of Steam callback.
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Steamworks
 {
     /// <summary>
     /// Create registers a handler for callbacks of type T; SteamAPI.RunCallbacks calls every
-    /// registered handler with each queued T.
+    /// registered handler with each queued T. The engine's Reset forgets the handlers (their
+    /// objects are gone).
     /// </summary>
     public sealed class Callback<T>
     {
@@ -14,6 +16,11 @@ namespace Steamworks
         private static readonly List<Callback<T>> registered = new List<Callback<T>>();
 
         private readonly DispatchDelegate func;
+
+        static Callback()
+        {
+            EngineLoop.Resetting += registered.Clear;
+        }
 
         private Callback(DispatchDelegate func)
         {

@@ -1,17 +1,24 @@
 // Stand-in for Steamworks.NET: the Steam API's start, stop and callback delivery.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Steamworks
 {
     /// <summary>
     /// There is no Steam client here: Init always succeeds, as for a signed-in user. Results are
     /// queued as callbacks and delivered to the handlers made by Callback&lt;T&gt;.Create when
-    /// RunCallbacks is called (the SteamManager does so every frame).
+    /// RunCallbacks is called (the SteamManager does so every frame). The engine's Reset drops
+    /// the callbacks not delivered yet.
     /// </summary>
     public static class SteamAPI
     {
         private static readonly Queue<Action> pendingCallbacks = new Queue<Action>();
+
+        static SteamAPI()
+        {
+            EngineLoop.Resetting += pendingCallbacks.Clear;
+        }
 
         internal static bool Initialized { get; private set; }
 

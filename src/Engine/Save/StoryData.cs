@@ -20,6 +20,8 @@ namespace Priravia.Engine.Save
 			foreach(World world in story.Worlds) {
 				worlds.Add(new WorldData(this, world));
 			}
+			// A new save opens the story on its first level, in normal mode only.
+			this[1][story.FirstLevel().LevelName][false].unlocked = true;
 		}
 		protected StoryData(SerializationInfo info, StreamingContext context)
 		{

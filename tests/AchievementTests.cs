@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Priravia.Engine.Platforms;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+// Achievements through the platform the game picks in a desktop build (Steam).
+public class AchievementTests
+{
+    // Achievements only ever go from locked to unlocked, for the whole run: one test holds them all.
+    [Fact]
+    public void SteamPlatformSyncsUnlocksAndCompletesPerfectionist()
+    {
+        EngineLoop.Reset();
+        SteamUserStats.SetAchievement("TeamSpirit"); // unlocked in an earlier session
+        Platform.Init<SteamPlatform>();
+        EngineLoop.Run(0.1f, 0.02f);
+        Assert.True(Achievement.TeamSpirit.Unlocked);
+
+        Achievement.EyesClosed.Unlock();
+        Assert.True(SteamUserStats.GetAchievement("EyesClosed", out bool stored) && stored);
+
+        // Perfectionist comes with the last of all the others, the generated ones included.
+        List<Achievement> others = new List<Achievement>();
+        foreach (FieldInfo field in typeof(Achievement).GetFields(BindingFlags.Public | BindingFlags.Static))
+            others.Add((Achievement)field.GetValue(null));
+        foreach (bool flag in new[] { false, true })
+        {
+            for (int world = 1; world <= 4; world++)
+            {
+                others.Add(Achievement.WorldCompleteCDW(flag, false, world));
+                others.Add(Achievement.WorldCompleteCDW(flag, true, world));
+                others.Add(Achievement.TimeAttackCDW(flag, false, world));
+                others.Add(Achievement.TimeAttackCDW(flag, true, world));
+                if (flag) others.Add(Achievement.AllStarsNW(world));
+            }
+            others.Add(Achievement.TimeAttackC(flag));
+            others.Add(Achievement.ExplorerD(flag));
+            others.Add(Achievement.AllStarsD(flag));
+        }
+        others.Remove(Achievement.Perfectionist);
+        Achievement last = others[others.Count - 1];
+        others.Remove(last);
+        others.ForEach(achievement => achievement.Unlock());
+        Assert.False(Achievement.Perfectionist.Unlocked);
+        last.Unlock();
+        Assert.True(SteamUserStats.GetAchievement("Perfectionist", out stored) && stored);
+    }
+}

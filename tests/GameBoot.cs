@@ -1,0 +1,94 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using Priravia.Behaviours.Simple;
+using Priravia.Engine.Core;
+using Priravia.Engine.Tools;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// The tests share static state (singletons, options): they run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The start as the host does it, for the tests that need the game booted: a fresh data folder,
+/// the first scene with its GameEngineLoader, then frames until a layout is reached.
+/// </summary>
+public static class GameBoot
+{
+    public const float Step = 1f / 60f;
+
+    /// <summary>The folder of the last boot: both GAME_DATA_DIR and GAME_INSTALL_DIR (where the
+    /// Steam platform keeps its saves).</summary>
+    public static string Folder { get; private set; }
+
+    /// <summary>Boots into a fresh folder and runs until the layout is shown (at most maxSeconds).
+    /// Returns what the run printed.</summary>
+    public static string Boot(string layoutName = "MainMenu", float maxSeconds = 30f)
+    {
+        Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Folder);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Folder);
+        Environment.SetEnvironmentVariable("GAME_INSTALL_DIR", Folder);
+
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            ForgetGameStatics();
+            EngineLoop.Reset("Loading");
+            SceneManager.sceneLoaded += CreateSceneObjects;
+            new GameObject("GameEngineLoader").AddComponent<GameEngineLoader>();
+            RunUntil(layoutName, maxSeconds);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    /// <summary>Runs frames until the layout's scene is active and faded in, or maxSeconds have passed.</summary>
+    public static void RunUntil(string layoutName, float maxSeconds = 30f)
+    {
+        EngineLoop.Run(maxSeconds, Step, () =>
+            SceneManager.GetActiveScene().name == layoutName && LayoutFader.Instance != null && LayoutFader.Instance.IsLayoutVisible());
+    }
+
+    // Scenes are not written: each scene gets the objects the layouts look up in it, the camera
+    // (MainCamera, its CameraChild) and the level's CameraTarget; the studio splash, its logo.
+    private static void CreateSceneObjects(Scene scene, LoadSceneMode mode)
+    {
+        new GameObject("CameraTarget").AddComponent<CameraTarget>().transform.localScale = new Vector3(53.333f, 30f, 1f);
+        GameObject camera = new GameObject("MainCamera");
+        new GameObject("CameraChild").AddComponent<Camera>().transform.SetParent(camera.transform, false);
+        camera.AddComponent<Priravia.Behaviours.Move.MoveTo>();
+        camera.AddComponent<MainCamera>();
+        if (scene.name == "DrabenorStudio")
+            new GameObject("Logo").AddComponent<Animator>().gameObject.tag = "AnimatedSprite";
+    }
+
+    // As in a fresh run: stage 2 makes the game's manual singletons (options, progress, controls,
+    // speedrun) anew, and its registries of objects by key (camera targets, ...) start empty.
+    private static void ForgetGameStatics()
+    {
+        foreach (Type type in typeof(GameEngine).Assembly.GetTypes())
+        {
+            for (Type b = type.BaseType; b != null; b = b.BaseType)
+            {
+                if (!b.IsGenericType || b.ContainsGenericParameters) continue;
+                Type definition = b.GetGenericTypeDefinition();
+                if (definition == typeof(SimpleManualSingleton<>))
+                {
+                    b.GetProperty("Instance").SetValue(null, null);
+                }
+                else if (definition == typeof(MapedBehaviour<,>) || definition == typeof(MapedSingletonBehaviour<,>))
+                {
+                    ((IDictionary)b.GetField("instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                }
+            }
+        }
+    }
+}
