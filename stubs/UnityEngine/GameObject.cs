@@ -72,7 +72,8 @@ namespace UnityEngine
             return component;
         }
 
-        // Adds, without messages, the components that type requires and that are missing.
+        // Adds the components that type requires and that are missing (with their messages, on an
+        // object that is not a template).
         internal void AddRequiredComponents(Type type)
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
@@ -80,7 +81,8 @@ namespace UnityEngine
                 Type required = require.requiredComponent;
                 if (required == null || required.IsAbstract || GetComponent(required) != null) continue;
                 AddRequiredComponents(required);
-                AttachNew(required);
+                Component component = AttachNew(required);
+                if (!isTemplate) EngineLoop.RefreshComponent(component);
             }
         }
 

@@ -143,7 +143,8 @@ namespace UnityEngine
                 foreach (JsonElement item in value.EnumerateArray()) list.Add(Convert(item, type.GetGenericArguments()[0], root, file));
                 return list;
             }
-            object result = Activator.CreateInstance(type, true);
+            // A class whose constructor has only optional parameters is made with their defaults.
+            object result = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.CreateInstance | BindingFlags.OptionalParamBinding, null, null, null);
             if (value.ValueKind == JsonValueKind.Array)
             {
                 FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public);

@@ -1,0 +1,85 @@
+using System.Linq;
+using Priravia.Behaviours.Main;
+using Priravia.Engine.Core;
+using Priravia.Layouts.Levels;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>A cutscene layout reached as the level menu reaches it, after a boot (whose scenes hold
+/// only the camera, the one scene object its script looks up).</summary>
+public class CutsceneTests
+{
+    [Fact]
+    public void CutsceneRunsItsScriptOnTheNextDialogKeyAndLeadsToItsLevel()
+    {
+        Level level = EnterCutscene();
+        DialogText dialog = DialogText.Instance;
+        Text text = dialog.GetComponentInChildren<Text>();
+
+        Objs.Run(1.5f);
+        Assert.Equal("Alone now, Kora goes deeper.", text.text);
+        Assert.True(dialog.DisplayingMessage);
+        Press(KeyCode.Space);
+        Objs.Run(1.5f);
+        Assert.Equal("Down into the abyss of her wrath.", text.text);
+        Press(KeyCode.Space);
+        Objs.Run(0.6f);
+        Assert.Same(level, GameEngine.Instance.NextLayout);
+        // The level's scene is not written: only that it is reached is checked.
+        EngineLoop.Run(2f, 0.02f);
+        Assert.Same(level, GameEngine.Instance.CurrentLayout);
+    }
+
+    [Fact]
+    public void WhilePausedTheNextDialogKeyGoesToThePauseMenuAndTheLineWaits()
+    {
+        EnterCutscene();
+        GameEngine engine = GameEngine.Instance;
+        Layout cutscene = engine.CurrentLayout;
+        Text text = DialogText.Instance.GetComponentInChildren<Text>();
+        Objs.Run(1.5f);
+        cutscene.ContinuePressed();
+        Assert.False(engine.Pause);
+
+        Press(KeyCode.Escape);
+        Assert.True(engine.Pause && cutscene.IsPauseMenuOpened());
+        Press(KeyCode.Space);
+        Assert.False(engine.Pause || cutscene.IsPauseMenuOpened());
+        Objs.Run(1f);
+        Assert.Equal("Alone now, Kora goes deeper.", text.text);
+        Press(KeyCode.Space);
+        Objs.Run(1.5f);
+        Assert.Equal("Down into the abyss of her wrath.", text.text);
+    }
+
+    [Fact]
+    public void RestartKeySkipsTheCutsceneStraightToItsLevel()
+    {
+        Level level = EnterCutscene();
+        Objs.Run(1f);
+        Press(KeyCode.R);
+        Assert.Same(level, GameEngine.Instance.NextLayout);
+        Assert.Contains(Fabric.EventManager.Instance.PostedEvents, e => e.EventName == "Sfx/Menu/Skip");
+        EngineLoop.Run(1.5f, 0.02f);
+        Assert.Same(level, GameEngine.Instance.CurrentLayout);
+    }
+
+    private static Level EnterCutscene()
+    {
+        Objs.Boot();
+        Priravia.Engine.Options.Lang.CurrentValue = Priravia.Engine.Options.Lang.En;
+        GameEngine engine = GameEngine.Instance;
+        Level level = engine.GetStory(false).Worlds.SelectMany(w => w.Levels).OfType<Level_S_4_A1>().Single();
+        engine.GoToLayout(level.OuterCutscene);
+        Objs.NoException(() => GameBoot.RunUntil(level.OuterCutscene.LayoutName, 3f));
+        Assert.Same(level.OuterCutscene, engine.CurrentLayout);
+        return level;
+    }
+
+    private static void Press(KeyCode key)
+    {
+        Input.PressKey(key);
+        Objs.Run(0.02f);
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Priravia.Engine.Core;
+using Priravia.Engine.Platforms;
+using Steamworks;
+using Xunit;
+
+// Achievements through the platform a desktop build starts (Steam), from the game's own unlock.
+public class PlatformTests
+{
+    // Achievements live for the whole process here: locked again, as a new run starts them.
+    private static void Relock(Achievement achievement) => typeof(Achievement).GetProperty("Unlocked").SetValue(achievement, false);
+
+    [Fact]
+    public void AchievementGoesToSteamOnceAndIsFoundUnlockedOnTheNextRun()
+    {
+        GameBoot.Boot();
+        GameEngine engine = GameEngine.Instance;
+        Relock(Achievement.NightmareBegins);
+        // Hard mode is open (the story was finished in normal): entering it unlocks the achievement.
+        engine.GetStory(false).FirstLevel().GetSaveData(true).unlocked = true;
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        engine.GoToLevelSelection(false, true);
+        engine.GoToLevelSelection(false, true);
+        Console.SetOut(console);
+        Assert.Single(Regex.Matches(log.ToString(), "Achievement Unlocked: NightmareBegins"));
+        Assert.True(SteamUserStats.GetAchievement("NightmareBegins", out bool stored) && stored);
+
+        Relock(Achievement.NightmareBegins);
+        Reboot.Run();
+        Assert.True(Achievement.NightmareBegins.Unlocked);
+    }
+}

@@ -1,0 +1,64 @@
+using Priravia.Engine.Core;
+using Priravia.Engine.Save;
+using UnityEngine;
+using Xunit;
+
+// Saves: what completing levels records, per difficulty, in the save slot, and the reset.
+public class ProgressTests
+{
+    // As the player does on its first move, then at the portal.
+    internal static void Play(Level level, float seconds)
+    {
+        level.LevelStarted();
+        EngineLoop.Run(seconds, GameBoot.Step);
+        level.PortalReached();
+    }
+
+    [Fact]
+    public void CompletedLevelRecordsItsTimeAndUnlocksTheNextInItsDifficulty()
+    {
+        // The solo story's 4-B1, unlocked as its previous level's completion does.
+        Level level = InLevel.Enter(null);
+        level.SaveData.unlocked = true;
+        Play(level, 1f);
+
+        Reboot.Run();
+        DifficultyData normal = ProgressData.Instance[0][0][4][level.LevelName][false];
+        Assert.True(normal.complete);
+        Assert.Equal(1f, normal.bestTime, 1);
+        // Within the level's time limit.
+        Assert.True(normal.timeAttackComplete);
+        Assert.True(level.NextLevels[0].IsUnlocked());
+        Assert.False(level.NextLevels[0].GetSaveData(true).unlocked);
+        Assert.Equal(DifficultyData.DEFAULT_FLOAT_VALUE, level.GetSaveData(true).bestTime);
+    }
+
+    [Fact]
+    public void FinishingTheStoryInNormalOpensItsHardMode()
+    {
+        GameBoot.Boot();
+        Story coop = GameEngine.Instance.GetStory(true);
+        Level last = coop[4]["D"];
+        // Its scene (lava, players) is not written: the level is put where the player leaves it.
+        typeof(GameStartedLayout).GetProperty("LevelState").SetValue(last, LevelState.LevelStarted);
+        last.PortalReached();
+        Assert.True(coop.FirstLevel().GetSaveData(true).unlocked);
+        Assert.False(GameEngine.Instance.GetStory(false).FirstLevel().GetSaveData(true).unlocked);
+    }
+
+    [Fact]
+    public void ResetClearsTheProgress()
+    {
+        GameBoot.Boot();
+        Level first = GameEngine.Instance.GetStory(false).FirstLevel();
+        first.SaveData.complete = true;
+        first.NextLevels[0].SaveData.unlocked = true;
+        ProgressData.Instance.Save();
+        GameEngine.Instance.ResetProgressSave();
+
+        Reboot.Run();
+        Assert.False(first.IsComplete());
+        Assert.False(first.NextLevels[0].IsUnlocked());
+        Assert.True(first.IsUnlocked());
+    }
+}
