@@ -24,7 +24,7 @@ public class ControlsTests
         Assert.True(GameEngine.Instance.CanClick);
         OptionsData.Instance.SaveIfNeeded();
 
-        Reboot.Run();
+        GameBoot.Reboot();
         Assert.Contains(new KeyBindingSource(Key.Q), ControlManager.Instance.KeyboardActions.RestartLevel.UnfilteredBindings);
     }
 

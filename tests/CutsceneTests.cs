@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>A cutscene layout reached as the level menu reaches it, after a boot (whose scenes hold
 /// only the camera, the one scene object its script looks up).</summary>
-public class CutsceneTests
+public class CutsceneTests : SceneTest
 {
     [Fact]
     public void CutsceneRunsItsScriptOnTheNextDialogKeyAndLeadsToItsLevel()
@@ -17,17 +17,17 @@ public class CutsceneTests
         DialogText dialog = DialogText.Instance;
         Text text = dialog.GetComponentInChildren<Text>();
 
-        Objs.Run(1.5f);
+        Run(1.5f);
         Assert.Equal("Alone now, Kora goes deeper.", text.text);
         Assert.True(dialog.DisplayingMessage);
         Press(KeyCode.Space);
-        Objs.Run(1.5f);
+        Run(1.5f);
         Assert.Equal("Down into the abyss of her wrath.", text.text);
         Press(KeyCode.Space);
-        Objs.Run(0.6f);
+        Run(0.6f);
         Assert.Same(level, GameEngine.Instance.NextLayout);
         // The level's scene is not written: only that it is reached is checked.
-        EngineLoop.Run(2f, 0.02f);
+        Run(2f);
         Assert.Same(level, GameEngine.Instance.CurrentLayout);
     }
 
@@ -38,7 +38,7 @@ public class CutsceneTests
         GameEngine engine = GameEngine.Instance;
         Layout cutscene = engine.CurrentLayout;
         Text text = DialogText.Instance.GetComponentInChildren<Text>();
-        Objs.Run(1.5f);
+        Run(1.5f);
         cutscene.ContinuePressed();
         Assert.False(engine.Pause);
 
@@ -46,10 +46,10 @@ public class CutsceneTests
         Assert.True(engine.Pause && cutscene.IsPauseMenuOpened());
         Press(KeyCode.Space);
         Assert.False(engine.Pause || cutscene.IsPauseMenuOpened());
-        Objs.Run(1f);
+        Run(1f);
         Assert.Equal("Alone now, Kora goes deeper.", text.text);
         Press(KeyCode.Space);
-        Objs.Run(1.5f);
+        Run(1.5f);
         Assert.Equal("Down into the abyss of her wrath.", text.text);
     }
 
@@ -57,22 +57,22 @@ public class CutsceneTests
     public void RestartKeySkipsTheCutsceneStraightToItsLevel()
     {
         Level level = EnterCutscene();
-        Objs.Run(1f);
+        Run(1f);
         Press(KeyCode.R);
         Assert.Same(level, GameEngine.Instance.NextLayout);
         Assert.Contains(Fabric.EventManager.Instance.PostedEvents, e => e.EventName == "Sfx/Menu/Skip");
-        EngineLoop.Run(1.5f, 0.02f);
+        Run(1.5f);
         Assert.Same(level, GameEngine.Instance.CurrentLayout);
     }
 
     private static Level EnterCutscene()
     {
-        Objs.Boot();
+        Boot();
         Priravia.Engine.Options.Lang.CurrentValue = Priravia.Engine.Options.Lang.En;
         GameEngine engine = GameEngine.Instance;
         Level level = engine.GetStory(false).Worlds.SelectMany(w => w.Levels).OfType<Level_S_4_A1>().Single();
         engine.GoToLayout(level.OuterCutscene);
-        Objs.NoException(() => GameBoot.RunUntil(level.OuterCutscene.LayoutName, 3f));
+        GameBoot.RunUntil(level.OuterCutscene.LayoutName, 3f);
         Assert.Same(level.OuterCutscene, engine.CurrentLayout);
         return level;
     }
@@ -80,6 +80,6 @@ public class CutsceneTests
     private static void Press(KeyCode key)
     {
         Input.PressKey(key);
-        Objs.Run(0.02f);
+        Run(Step);
     }
 }

@@ -11,14 +11,14 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The dialog box from its prefab, run by the engine's frames after a boot.</summary>
-public class DialogTests
+public class DialogTests : SceneTest
 {
     [Fact]
     public void DialogShowsItsTranslatedTextAndClosesAfterItsTimeOrOnNextDialog()
     {
-        Objs.Boot();
+        Boot();
         Lang.CurrentValue = Lang.En;
-        DialogText dialog = Build();
+        DialogText dialog = Layout.CreateDialogText();
         CanvasGroupFade group = dialog.GetComponentInChildren<CanvasGroupFade>();
         Text text = dialog.GetComponentInChildren<Text>();
         int closed = 0;
@@ -27,10 +27,10 @@ public class DialogTests
         float start = Time.time;
         dialog.NaratorSays("Level S 4-A1 D1", new DialogCoords(Vector2.zero), new DialogParams(true, null, 1f, 0.2f, 0.2f));
         Assert.Equal("Alone now, Kora goes deeper.", text.text);
-        Objs.Run(1.1f);
+        Run(1.1f);
         Assert.True(dialog.DisplayingMessage);
         Assert.Equal(1f, group.CurrentValue);
-        Objs.Run(1f, () => closed > 0);
+        Run(1f, () => closed > 0);
         Assert.InRange(Time.time - start, 1.4f, 1.6f);
         Assert.Equal(1, closed);
         Assert.True(dialog.HasFadeOut());
@@ -38,12 +38,12 @@ public class DialogTests
 
         dialog.NaratorSays("Level S 4-A1 D2", new DialogCoords(Vector2.zero));
         Assert.Equal("Down into the abyss of her wrath.", text.text);
-        Objs.Run(0.2f);
+        Run(0.2f);
         dialog.OnNextDialogPressed(); // during the fade-in: not taken
-        Objs.Run(3f);
+        Run(3f);
         Assert.True(dialog.DisplayingMessage);
         dialog.OnNextDialogPressed();
-        Objs.Run(1f, () => closed > 1);
+        Run(1f, () => closed > 1);
         Assert.Equal(2, closed);
         Assert.True(dialog.HasFadeOut());
     }
@@ -51,39 +51,39 @@ public class DialogTests
     [Fact]
     public void CrystalShowsOnlyOnLinesThatWaitForThePlayerAndEndsWithTheBox()
     {
-        Objs.Boot();
-        DialogText dialog = Build();
+        Boot();
+        DialogText dialog = Layout.CreateDialogText();
         CanvasGroupFade group = dialog.GetComponentInChildren<CanvasGroupFade>();
         UiImageOpacityFade crystal = dialog.GetComponentInChildren<UiImageOpacityFade>();
 
         dialog.NaratorSays("Help!", new DialogCoords(Vector2.zero), new DialogParams(false, null, 0.5f));
         Assert.False(dialog.CrystalActive);
-        Objs.Run(2f, () => !dialog.DisplayingMessage);
+        Run(2f, () => !dialog.DisplayingMessage);
         Assert.Equal(0f, crystal.CurrentValue);
 
         dialog.NaratorSays("Help!", new DialogCoords(Vector2.zero), new DialogParams(false, null, -1f, 1f));
         Assert.True(dialog.CrystalActive);
-        Objs.Run(0.5f);
+        Run(0.5f);
         Assert.InRange(group.CurrentValue, 0.4f, 0.6f);
         Assert.Equal(0f, crystal.CurrentValue);
-        Objs.Run(0.56f);
+        Run(0.56f);
         Assert.Equal(1f, group.CurrentValue);
         Assert.Equal(1f, crystal.CurrentValue);
         dialog.OnNextDialogPressed();
-        Objs.Run(0.6f);
+        Run(0.6f);
         Assert.False(crystal.gameObject.activeInHierarchy);
 
         // A fade shorter than the crystal's own is lengthened for the box too.
         dialog.NaratorSays("Help!", new DialogCoords(Vector2.zero), new DialogParams(false, null, -1f, 0.1f));
-        Objs.Run(0.12f);
+        Run(0.12f);
         Assert.InRange(group.CurrentValue, 0.3f, 0.7f);
     }
 
     [Fact]
     public void BoxTakesItsPlaceAlignmentFontAndWidthFromItsCoords()
     {
-        Objs.Boot();
-        DialogText dialog = Build();
+        Boot();
+        DialogText dialog = Layout.CreateDialogText();
         Text text = dialog.GetComponentInChildren<Text>();
         RectTransform rect = text.GetComponent<RectTransform>();
         ContentSizeFitter fitter = text.GetComponent<ContentSizeFitter>();
@@ -104,7 +104,7 @@ public class DialogTests
         Assert.Equal(TextAnchor.MiddleCenter, text.alignment);
         Assert.Equal(ContentSizeFitter.FitMode.PreferredSize, fitter.horizontalFit);
         // A custom message stays until it is faded out by its owner.
-        Objs.Run(2f);
+        Run(2f);
         Assert.False(dialog.DisplayingMessage);
         Assert.Equal(1f, dialog.GetComponentInChildren<CanvasGroupFade>().CurrentValue);
     }
@@ -112,20 +112,20 @@ public class DialogTests
     [Fact]
     public void BouSpeaksAboveHimselfAwayFromTheCameraWithHisTalkSound()
     {
-        Objs.Boot();
-        DialogText dialog = Build();
+        Boot();
+        DialogText dialog = Layout.CreateDialogText();
         RectTransform rect = dialog.GetComponentInChildren<Text>().GetComponent<RectTransform>();
         Vector3 cam = Priravia.Behaviours.Simple.MainCamera.Instance.transform.position;
-        GameObject bou = Objs.Make("Bou", null, typeof(SpriteRenderer), typeof(Animator), typeof(MoveTo), typeof(HorizontalVariation), typeof(VerticalVariation), typeof(SpriteOpacityFade), typeof(Bou));
+        GameObject bou = Create("Bou", null, null, typeof(SpriteRenderer), typeof(Animator), typeof(MoveTo), typeof(HorizontalVariation), typeof(VerticalVariation), typeof(SpriteOpacityFade), typeof(Bou));
         bou.transform.position = cam + new Vector3(5f, 0f, 0f);
-        Objs.Wake(bou);
+        bou.SetActive(true); // no frame: his variations have not moved him yet
 
         dialog.BouSaysAuto("Help!");
         Near(cam + new Vector3(5.625f, 2.5f, 0f), dialog.transform.position);
         Assert.Equal(1f, rect.pivot.x);
-        Objs.Run(1f);
+        Run(1f);
         dialog.OnNextDialogPressed();
-        Objs.Run(1f);
+        Run(1f);
         List<string> sounds = new List<string>();
         foreach (Fabric.PostedEvent posted in Fabric.EventManager.Instance.PostedEvents)
         {
@@ -151,12 +151,5 @@ public class DialogTests
             yield return dialog.WaitUntilNextDialog();
             closed();
         }
-    }
-
-    private static DialogText Build()
-    {
-        DialogText dialog = null;
-        Objs.NoException(() => dialog = Layout.CreateDialogText());
-        return dialog;
     }
 }

@@ -2,8 +2,12 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Simple;
+using Priravia.Behaviours.Variation;
 using Priravia.Engine.Core;
+using Priravia.Engine.Options;
+using Priravia.Engine.Platforms;
 using Priravia.Engine.Tools;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -31,23 +35,29 @@ public static class GameBoot
         Directory.CreateDirectory(Folder);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Folder);
         Environment.SetEnvironmentVariable("GAME_INSTALL_DIR", Folder);
-
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        return Printed(() =>
         {
             ForgetGameStatics();
             EngineLoop.Reset("Loading");
             SceneManager.sceneLoaded += CreateSceneObjects;
             new GameObject("GameEngineLoader").AddComponent<GameEngineLoader>();
             RunUntil(layoutName, maxSeconds);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
+        });
+    }
+
+    /// <summary>A new run of the program on the same machine: the last run's save files are found by
+    /// the next start, whose game statics are as a fresh process has them.</summary>
+    public static void Reboot()
+    {
+        string saves = SingletonBehaviour<Platform>.Instance.SaveDirectoryPath();
+        Option<Lang>.CurrentValue = Lang.En;
+        // Stage 2 (options, saves) runs once the first layout is left: the files are there by then.
+        Boot("Loading");
+        string target = SingletonBehaviour<Platform>.Instance.SaveDirectoryPath();
+        Directory.CreateDirectory(target);
+        foreach (string file in Directory.GetFiles(saves))
+            File.Copy(file, Path.Combine(target, Path.GetFileName(file)));
+        Printed(() => RunUntil("MainMenu"));
     }
 
     /// <summary>Runs frames until the layout's scene is active and faded in, or maxSeconds have passed.</summary>
@@ -57,15 +67,33 @@ public static class GameBoot
             SceneManager.GetActiveScene().name == layoutName && LayoutFader.Instance != null && LayoutFader.Instance.IsLayoutVisible());
     }
 
+    /// <summary>Runs the action and returns what it printed instead of printing it.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     // Scenes are not written: each scene gets the objects the layouts look up in it, the camera
-    // (MainCamera, its CameraChild) and the level's CameraTarget; the studio splash, its logo.
+    // (MainCamera, its CameraChild with the background fade and the shake) and the level's
+    // CameraTarget; the studio splash, its logo. The camera wakes whole, as a scene object does.
     private static void CreateSceneObjects(Scene scene, LoadSceneMode mode)
     {
         new GameObject("CameraTarget").AddComponent<CameraTarget>().transform.localScale = new Vector3(53.333f, 30f, 1f);
         GameObject camera = new GameObject("MainCamera");
-        new GameObject("CameraChild").AddComponent<Camera>().transform.SetParent(camera.transform, false);
+        camera.SetActive(false);
+        GameObject child = new GameObject("CameraChild");
+        child.transform.SetParent(camera.transform, false);
+        child.AddComponent<Camera>();
+        child.AddComponent<BackgroundColorFade>();
+        child.AddComponent<CameraVariationInterference>();
         camera.AddComponent<Priravia.Behaviours.Move.MoveTo>();
         camera.AddComponent<MainCamera>();
+        camera.SetActive(true);
         if (scene.name == "DrabenorStudio")
             new GameObject("Logo").AddComponent<Animator>().gameObject.tag = "AnimatedSprite";
     }

@@ -1,7 +1,6 @@
 using Fabric;
 using Priravia.Behaviours.Simple;
 using Priravia.Engine.Core;
-using Priravia.Engine.Tools;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Priravia.Engine.Core;
@@ -16,16 +14,15 @@ public class MenuTests
         GameEngine engine = GameEngine.Instance;
         Level second = engine.GetStory(false).FirstLevel().NextLevels[0];
         second.SaveData.unlocked = true;
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
         // As the story selection's button does.
-        engine.GoToLevelSelection(false, false);
-        GameBoot.RunUntil("LevelSelection S", 3f);
-        Console.SetOut(console);
+        string log = GameBoot.Printed(() =>
+        {
+            engine.GoToLevelSelection(false, false);
+            GameBoot.RunUntil("LevelSelection S", 3f);
+        });
         Assert.Same(engine.layoutLevelSelectionS, engine.CurrentLayout);
         // The scene's slots are not written: the layout names each level it would place.
-        Assert.Equal(new[] { "S 1-A1", "S 1-A2" }, Regex.Matches(log.ToString(), "No slot found in level selection for (.*)\\.").Select(m => m.Groups[1].Value));
+        Assert.Equal(new[] { "S 1-A1", "S 1-A2" }, Regex.Matches(log, "No slot found in level selection for (.*)\\.").Select(m => m.Groups[1].Value));
     }
 
     [Fact]

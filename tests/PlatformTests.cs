@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using Priravia.Engine.Core;
 using Priravia.Engine.Platforms;
@@ -20,17 +18,16 @@ public class PlatformTests
         Relock(Achievement.NightmareBegins);
         // Hard mode is open (the story was finished in normal): entering it unlocks the achievement.
         engine.GetStory(false).FirstLevel().GetSaveData(true).unlocked = true;
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        engine.GoToLevelSelection(false, true);
-        engine.GoToLevelSelection(false, true);
-        Console.SetOut(console);
-        Assert.Single(Regex.Matches(log.ToString(), "Achievement Unlocked: NightmareBegins"));
+        string log = GameBoot.Printed(() =>
+        {
+            engine.GoToLevelSelection(false, true);
+            engine.GoToLevelSelection(false, true);
+        });
+        Assert.Single(Regex.Matches(log, "Achievement Unlocked: NightmareBegins"));
         Assert.True(SteamUserStats.GetAchievement("NightmareBegins", out bool stored) && stored);
 
         Relock(Achievement.NightmareBegins);
-        Reboot.Run();
+        GameBoot.Reboot();
         Assert.True(Achievement.NightmareBegins.Unlocked);
     }
 }

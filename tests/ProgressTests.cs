@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // Saves: what completing levels records, per difficulty, in the save slot, and the reset.
-public class ProgressTests
+public class ProgressTests : SceneTest
 {
     // As the player does on its first move, then at the portal.
     internal static void Play(Level level, float seconds)
@@ -18,11 +18,11 @@ public class ProgressTests
     public void CompletedLevelRecordsItsTimeAndUnlocksTheNextInItsDifficulty()
     {
         // The solo story's 4-B1, unlocked as its previous level's completion does.
-        Level level = InLevel.Enter(null);
+        Level level = EnterLevel(null);
         level.SaveData.unlocked = true;
         Play(level, 1f);
 
-        Reboot.Run();
+        GameBoot.Reboot();
         DifficultyData normal = ProgressData.Instance[0][0][4][level.LevelName][false];
         Assert.True(normal.complete);
         Assert.Equal(1f, normal.bestTime, 1);
@@ -56,7 +56,7 @@ public class ProgressTests
         ProgressData.Instance.Save();
         GameEngine.Instance.ResetProgressSave();
 
-        Reboot.Run();
+        GameBoot.Reboot();
         Assert.False(first.IsComplete());
         Assert.False(first.NextLevels[0].IsUnlocked());
         Assert.True(first.IsUnlocked());

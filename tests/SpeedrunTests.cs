@@ -4,12 +4,12 @@ using UnityEngine;
 using Xunit;
 
 // Speedrun and timers: what stops them, and the best time kept.
-public class SpeedrunTests
+public class SpeedrunTests : SceneTest
 {
     [Fact]
     public void LevelTimerStopsInPauseAndCutsceneWhileTheSpeedrunRunsOn()
     {
-        Level level = InLevel.Enter(null);
+        Level level = EnterLevel(null);
         level.LevelStarted();
         float start = SpeedrunManager.Instance.TotalTime;
         EngineLoop.Run(1f, GameBoot.Step);
@@ -27,7 +27,7 @@ public class SpeedrunTests
     [Fact]
     public void BetterTimeReplacesTheRecordAndAWorseOneDoesNot()
     {
-        Level level = InLevel.Enter(null);
+        Level level = EnterLevel(null);
         foreach (float seconds in new[] { 1.5f, 0.5f, 1f })
         {
             ProgressTests.Play(level, seconds);

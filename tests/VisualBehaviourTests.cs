@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Move;
 using Priravia.Behaviours.Variation;
@@ -10,21 +8,21 @@ using Xunit;
 
 /// <summary>Fades, variations, MoveTo and RotateTo on objects built as a scene holds them, run by
 /// the engine's frames after a boot.</summary>
-public class VisualBehaviourTests
+public class VisualBehaviourTests : SceneTest
 {
     [Fact]
     public void FadeReachesItsTargetInItsTime()
     {
-        Objs.Boot();
-        SpriteOpacityFade fade = Objs.New<SpriteOpacityFade>("Fade");
+        Boot();
+        SpriteOpacityFade fade = CreateAwake<SpriteOpacityFade>("Fade");
         int completed = 0;
         fade.FadeComplete += () => completed++;
         fade.SetCurrentValueToMin();
 
         fade.FadeIn(1f);
-        Objs.Run(0.5f);
+        Run(0.5f);
         Assert.InRange(fade.CurrentValue, 0.45f, 0.55f);
-        Objs.Run(0.56f);
+        Run(0.56f);
         Assert.Equal(1f, fade.CurrentValue);
         Assert.False(fade.IsFading());
         Assert.Equal(1, completed);
@@ -33,16 +31,12 @@ public class VisualBehaviourTests
     [Fact]
     public void VariationOscillatesAroundItsBase()
     {
-        Objs.Boot();
-        GameObject obj = Objs.Make("Var", null, typeof(VerticalVariation));
-        obj.transform.position = new Vector3(0f, 5f, 0f);
-        Objs.Set(obj.GetComponent<VerticalVariation>(), "magnitude", 2f);
-        Objs.Wake(obj);
-
+        Boot();
+        GameObject obj = Bobber("Var", 0f, false);
         float min = 99f, max = -99f, sum = 0f;
         for (int i = 0; i < 50; i++)
         {
-            Objs.Run(0.02f);
+            Run(0.02f);
             float y = obj.transform.position.y;
             min = Math.Min(min, y);
             max = Math.Max(max, y);
@@ -56,13 +50,13 @@ public class VisualBehaviourTests
     [Fact]
     public void MoveToArrivesAndRaisesItsEvents()
     {
-        Objs.Boot();
-        MoveTo move = Objs.New<MoveTo>("Mover");
+        Boot();
+        MoveTo move = CreateAwake<MoveTo>("Mover");
         List<string> events = Record(move);
 
         move.MoveToward(3f, 4f);
         Assert.Equal(new[] { "start" }, events);
-        Objs.Run(3f, () => !move.IsMoving());
+        Run(3f, () => !move.IsMoving());
         Assert.Equal(new Vector3(3f, 4f, 0f), move.transform.position);
         Assert.Equal(new[] { "start", "stop" }, events);
         Assert.False(move.Active);
@@ -71,13 +65,13 @@ public class VisualBehaviourTests
     [Fact]
     public void RotateToArrivesAndRaisesItsEvent()
     {
-        Objs.Boot();
-        RotateTo rotate = Objs.New<RotateTo>("Rotor");
+        Boot();
+        RotateTo rotate = CreateAwake<RotateTo>("Rotor");
         int completed = 0;
         rotate.RotationComplete += () => completed++;
 
         rotate.RotateToward(90f);
-        Objs.Run(3f, () => completed > 0);
+        Run(3f, () => completed > 0);
         Assert.Equal(1, completed);
         Assert.Equal(90f, rotate.Angle);
         Assert.Equal(90f, rotate.transform.localEulerAngles.z, 3);
@@ -87,8 +81,8 @@ public class VisualBehaviourTests
     [Fact]
     public void BlinkChainsItsPhasesAndRaisesEachEventOnce()
     {
-        Objs.Boot();
-        SpriteOpacityFade fade = Objs.New<SpriteOpacityFade>("Blink");
+        Boot();
+        SpriteOpacityFade fade = CreateAwake<SpriteOpacityFade>("Blink");
         List<string> events = new List<string>();
         fade.FadeInStart += () => events.Add("inStart");
         fade.FadeInComplete += () => events.Add("in");
@@ -99,10 +93,10 @@ public class VisualBehaviourTests
         fade.SetCurrentValueToMin();
 
         fade.BlinkIn(0.2f, 0.3f, 0.2f);
-        Objs.Run(0.36f);
+        Run(0.36f);
         Assert.Equal(1f, fade.CurrentValue);
         Assert.Equal(FadeState.Wait_FadeOut, fade.State);
-        Objs.Run(1f, () => !fade.IsFading());
+        Run(1f, () => !fade.IsFading());
         Assert.Equal(0f, fade.CurrentValue);
         Assert.Equal(new[] { "inStart", "in", "outStart", "wait", "out", "done" }, events);
     }
@@ -110,18 +104,18 @@ public class VisualBehaviourTests
     [Fact]
     public void FadeStartsFromWhereItIsAndPlaysItsCurveBackwardsOnTheWayOut()
     {
-        Objs.Boot();
-        SpriteOpacityFade fade = Objs.New<SpriteOpacityFade>("Curve");
+        Boot();
+        SpriteOpacityFade fade = CreateAwake<SpriteOpacityFade>("Curve");
         fade.UseCustomCurve = true;
         fade.CustomCurve = new AnimationCurve(new Keyframe(0f, 0f, 0f, 0f), new Keyframe(1f, 1f, 2f, 2f)); // t squared
         fade.SetCurrentValueToMin();
 
         fade.FadeIn(1f);
-        Objs.Run(0.5f);
+        Run(0.5f);
         Assert.InRange(fade.CurrentValue, 0.23f, 0.27f);
         fade.FadeOut(1f);
         Assert.InRange(fade.CurrentValue, 0.23f, 0.27f);
-        Objs.Run(0.5f);
+        Run(0.5f);
         // From 0.25 toward 0 by 1 - f(1 - 0.5): 0.25 * 0.25.
         Assert.InRange(fade.CurrentValue, 0.055f, 0.07f);
     }
@@ -129,37 +123,37 @@ public class VisualBehaviourTests
     [Fact]
     public void CanvasGroupFadeScalesItsMinimumAndHidesTheGroupOnlyAtZero()
     {
-        Objs.Boot();
-        GameObject group = Objs.Make("Group", null, typeof(CanvasGroupFade));
+        Boot();
+        GameObject group = Create("Group", null, null, typeof(CanvasGroupFade));
         group.GetComponent<CanvasGroup>().alpha = 0.8f;
         CanvasGroupFade fade = group.GetComponent<CanvasGroupFade>();
-        Objs.Set(fade, "minOpacity", 0.5f);
-        Objs.Set(fade, "minValueType", FadeValueType.MultiplyInitValue);
-        Objs.Wake(group);
+        Set(fade, "minOpacity", 0.5f);
+        Set(fade, "minValueType", FadeValueType.MultiplyInitValue);
+        Wake(group);
         Assert.Equal(0.4f, fade.MinValue, 4);
 
         fade.FadeOut(0.1f);
-        Objs.Run(0.2f);
+        Run(0.2f);
         Assert.Equal(0.4f, fade.CurrentValue, 4);
         Assert.True(group.activeInHierarchy);
         fade.MinValue = 0f;
         fade.FadeOut(0.1f);
-        Objs.Run(0.2f);
+        Run(0.2f);
         Assert.False(group.activeInHierarchy);
         fade.FadeIn(0.1f);
         Assert.True(group.activeInHierarchy);
-        Objs.Run(0.2f);
+        Run(0.2f);
         Assert.Equal(1f, fade.CurrentValue);
     }
 
     [Fact]
     public void VariationStartsAtItsOffsetEitherMovingOrKeepingTheValue()
     {
-        Objs.Boot();
+        Boot();
         GameObject moved = Bobber("Moved", 0.25f, false), kept = Bobber("Kept", 0.25f, true);
         Assert.Equal(7f, moved.transform.position.y, 3);
         Assert.Equal(5f, kept.transform.position.y, 3);
-        Objs.Run(0.5f);
+        Run(0.5f);
         Assert.Equal(3f, moved.transform.position.y, 1);
         Assert.Equal(1f, kept.transform.position.y, 1);
     }
@@ -167,43 +161,43 @@ public class VisualBehaviourTests
     [Fact]
     public void VariationKeepsItsPhaseWhenStoppedOrRetimed()
     {
-        Objs.Boot();
+        Boot();
         GameObject obj = Bobber("Var", 0f, false);
         VerticalVariation variation = obj.GetComponent<VerticalVariation>();
-        Objs.Run(0.26f);
+        Run(0.26f);
         // The cycle runs from its offset down: 0.74 here, the wave's trough.
         Assert.Equal(3f, obj.transform.position.y, 1);
 
         variation.StopVariation();
-        Objs.Run(0.5f);
+        Run(0.5f);
         Assert.Equal(3f, obj.transform.position.y, 1);
         variation.Active = true;
         variation.Period = 4f;
-        Objs.Run(0.04f);
+        Run(0.04f);
         Assert.Equal(3f, obj.transform.position.y, 1);
-        Objs.Run(1f);
+        Run(1f);
         Assert.InRange(obj.transform.position.y, 4.6f, 5.4f);
     }
 
     [Fact]
     public void MoveToFollowsOutsideItsDeadBandAndStopsShortByItsStopDistance()
     {
-        Objs.Boot();
-        GameObject target = Objs.Wake(Objs.Make("Target", null));
+        Boot();
+        GameObject target = new GameObject("Target");
         target.transform.position = new Vector3(1f, 0f, 0f);
-        MoveTo move = Objs.New<MoveTo>("Follower");
+        MoveTo move = CreateAwake<MoveTo>("Follower");
         move.StopDistance = 2f;
         move.StopStartMargin = 1f;
         List<string> events = Record(move);
 
         move.Follow(target);
-        Objs.Run(0.2f);
+        Run(0.2f);
         Assert.Empty(events);
         target.transform.position = new Vector3(10f, 0f, 0f);
-        Objs.Run(3f, () => events.Count == 2);
+        Run(3f, () => events.Count == 2);
         Assert.Equal(new Vector3(8f, 0f, 0f), move.transform.position);
         target.transform.position = new Vector3(10.5f, 0f, 0f);
-        Objs.Run(0.2f);
+        Run(0.2f);
         Assert.Equal(2, events.Count);
         Assert.True(move.Active);
     }
@@ -211,9 +205,9 @@ public class VisualBehaviourTests
     [Fact]
     public void MoveToAcceleratesUpToItsMaxSpeedOrStartsAtIt()
     {
-        Objs.Boot();
-        MoveTo accelerating = Objs.New<MoveTo>("A");
-        MoveTo instant = Objs.New<MoveTo>("B");
+        Boot();
+        MoveTo accelerating = CreateAwake<MoveTo>("A");
+        MoveTo instant = CreateAwake<MoveTo>("B");
         foreach (MoveTo move in new[] { accelerating, instant })
         {
             move.MaxSpeed = 10f;
@@ -222,7 +216,7 @@ public class VisualBehaviourTests
         accelerating.Acceleration = 10f;
         instant.Acceleration = 0f;
 
-        Objs.Run(1f);
+        Run(1f);
         Assert.InRange(accelerating.transform.position.x, 4.9f, 5.3f);
         Assert.InRange(instant.transform.position.x, 9.9f, 10.1f);
     }
@@ -230,18 +224,18 @@ public class VisualBehaviourTests
     [Fact]
     public void MoveToInLocalCoordinatesReachesTheObjectWhereItWasAsked()
     {
-        Objs.Boot();
-        GameObject parent = Objs.Make("Parent", null);
+        Boot();
+        GameObject parent = Create("Parent", null, null);
         parent.transform.position = new Vector3(10f, 0f, 0f);
-        MoveTo move = Objs.Make("Local", parent, typeof(MoveTo)).GetComponent<MoveTo>();
-        Objs.Set(move, "absoluteCoordinates", false);
-        GameObject target = Objs.Wake(Objs.Make("Target", null));
+        MoveTo move = Create("Local", parent, null, typeof(MoveTo)).GetComponent<MoveTo>();
+        Set(move, "absoluteCoordinates", false);
+        GameObject target = new GameObject("Target");
         target.transform.position = new Vector3(12f, 3f, 0f);
-        Objs.Wake(parent);
+        Wake(parent);
 
         move.MoveToward(target);
         target.transform.position = Vector3.zero;
-        Objs.Run(3f, () => !move.IsMoving());
+        Run(3f, () => !move.IsMoving());
         Assert.Equal(new Vector3(2f, 3f, 0f), move.transform.localPosition);
         Assert.Equal(new Vector3(12f, 3f, 0f), move.transform.position);
     }
@@ -249,30 +243,33 @@ public class VisualBehaviourTests
     [Fact]
     public void RotateToGoesTheLongWayPastAFullTurnAndCompletesOnce()
     {
-        Objs.Boot();
-        RotateTo rotate = Objs.New<RotateTo>("Rotor");
+        Boot();
+        RotateTo rotate = CreateAwake<RotateTo>("Rotor");
         int completed = 0;
         rotate.RotationComplete += () => completed++;
 
         rotate.RotateToward(450f);
-        Objs.Run(1.5f);
+        Run(1.5f);
         Assert.InRange(rotate.Angle, 100f, 400f);
-        Objs.Run(5f, () => completed > 0);
+        Run(5f, () => completed > 0);
         Assert.Equal(450f, rotate.Angle);
         Assert.Equal(90f, rotate.transform.localEulerAngles.z, 3);
         rotate.StopRotate();
         Assert.Equal(1, completed);
     }
 
+    /// <summary>A vertical variation of magnitude 2 around y 5, woken without a frame: where it
+    /// starts is checked.</summary>
     private static GameObject Bobber(string name, float periodOffset, bool keepStartPosition)
     {
-        GameObject obj = Objs.Make(name, null, typeof(VerticalVariation));
+        GameObject obj = Create(name, null, null, typeof(VerticalVariation));
         obj.transform.position = new Vector3(0f, 5f, 0f);
         VerticalVariation variation = obj.GetComponent<VerticalVariation>();
-        Objs.Set(variation, "magnitude", 2f);
-        Objs.Set(variation, "periodOffset", periodOffset);
-        Objs.Set(variation, "keepStartPosition", keepStartPosition);
-        return Objs.Wake(obj);
+        Set(variation, "magnitude", 2f);
+        Set(variation, "periodOffset", periodOffset);
+        Set(variation, "keepStartPosition", keepStartPosition);
+        obj.SetActive(true);
+        return obj;
     }
 
     private static List<string> Record(MoveTo move)
@@ -281,55 +278,5 @@ public class VisualBehaviourTests
         move.StartMoving += () => events.Add("start");
         move.StopMoving += () => events.Add("stop");
         return events;
-    }
-}
-
-/// <summary>Builds objects as a scene holds them: inactive while their components and fields are
-/// set, then woken together; boots the engine and runs its frames.</summary>
-internal static class Objs
-{
-    private static readonly MethodInfo AddComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
-
-    public static void Boot() => Assert.DoesNotContain("Exception:", GameBoot.Boot());
-
-    public static GameObject Make(string name, GameObject parent, params Type[] components)
-    {
-        GameObject gameObject = new GameObject(name);
-        if (parent == null) gameObject.SetActive(false);
-        else gameObject.transform.SetParent(parent.transform, false);
-        foreach (Type type in components) AddComponent.MakeGenericMethod(type).Invoke(gameObject, null);
-        return gameObject;
-    }
-
-    public static T New<T>(string name) where T : Component => Wake(Make(name, null, typeof(T))).GetComponent<T>();
-
-    public static GameObject Wake(GameObject root)
-    {
-        NoException(() => root.SetActive(true));
-        return root;
-    }
-
-    /// <summary>Sets a serialized field as the scene's data would.</summary>
-    public static void Set(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (info != null) { info.SetValue(target, value); return; }
-        }
-        throw new ArgumentException(field);
-    }
-
-    public static void Run(float seconds, Func<bool> stop = null) => NoException(() => EngineLoop.Run(seconds, 0.02f, stop));
-
-    /// <summary>Fails on an exception that the frame loop logged and swallowed.</summary>
-    public static void NoException(Action action)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        Assert.DoesNotContain("Exception:", log.ToString());
     }
 }
