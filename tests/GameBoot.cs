@@ -94,7 +94,7 @@ public static class GameBoot
         camera.AddComponent<Priravia.Behaviours.Move.MoveTo>();
         camera.AddComponent<MainCamera>();
         camera.SetActive(true);
-        if (scene.name == "DrabenorStudio")
+        if (scene.name == nameof(Priravia.Layouts.Menus.DrabenorStudio))
             new GameObject("Logo").AddComponent<Animator>().gameObject.tag = "AnimatedSprite";
     }
 
