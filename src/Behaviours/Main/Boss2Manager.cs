@@ -173,7 +173,7 @@ namespace Priravia.Behaviours.Main
         
         public sealed override void Do1_FixedUpdate()
         {
-            if (fighting && attacking == 0 && attackTimer.IsDone())
+            if (fighting && attacking == 0 && attackTimer.IsDone(false))
             {
                 // While the player is underground, only the leg with index Stage super-attacks.
                 // Legs below Stage are already destroyed, so this is the next leg still standing.
