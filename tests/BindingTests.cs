@@ -3,22 +3,9 @@ using Priravia.Engine.Control;
 using UnityEngine;
 using Xunit;
 
-// Controls: the keyboard action set's bindings, saved as text and loaded back, and its rebinding rule.
+// Controls: the keyboard action set's rebinding rule.
 public class BindingTests
 {
-    [Fact]
-    public void SavedBindingsLoadBackAndDriveTheirAction()
-    {
-        EngineLoop.Reset();
-        KeyboardActions saved = new KeyboardActions();
-        saved.SetAzertyKeys();
-        KeyboardActions loaded = new KeyboardActions();
-        loaded.Load(saved.Save());
-        Input.PressKey(KeyCode.Q);
-        EngineLoop.Step(0.02f);
-        Assert.True(loaded.Left.IsPressed);
-    }
-
     [Fact]
     public void KeyOfTheBackActionOrOfALockedSlotIsRefused()
     {

@@ -10,7 +10,7 @@ public class BootTests
     [Fact]
     public void BootEndsOnTheMainMenuWithTheSaveFilesWritten()
     {
-        string log = GameBoot.Boot("MainMenu");
+        string log = GameBoot.Boot();
 
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Assert.DoesNotContain("Exception: ", log);

@@ -33,8 +33,8 @@ public class Boss2Tests : SceneTest
         Boot();
         GameObject boss = Create("Boss2", null, null, typeof(Boss2Manager));
         Build(boss, "Head:Boss2Head VerticalVariation PositionFade VariationInterference MaterialColorFade", "Legs");
-        Set(boss.transform.GetChildWithName("Head").GetComponent<Priravia.Behaviours.Fading.MaterialColorFade>(), "material", new Material());
-        for (int i = 0; i < 4; i++) Build(Create("Leg" + i, boss.transform.GetChildWithName("Legs").gameObject, null, Types("Boss2Leg " + Joint)), Leg);
+        Set(Child(boss, "Head").GetComponent<Priravia.Behaviours.Fading.MaterialColorFade>(), "material", new Material());
+        for (int i = 0; i < 4; i++) Build(Create("Leg" + i, Child(boss, "Legs"), null, Types("Boss2Leg " + Joint)), Leg);
         GameObject cave = Marker("CaveMechanisms");
         Build(cave, "CaveFader", "Gates", "Gears", "ParticleRings", "Torches", "Switch", "Switch/Light#LightChild:SpriteOpacityFade OpacityVariation");
         GameObject trap = Create("Trap", null, null, typeof(TranslatingObject));

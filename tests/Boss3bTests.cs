@@ -83,11 +83,4 @@ public class Boss3bTests : SceneTest
         Wake(boss);
         return boss;
     }
-
-    private static GameObject Child(GameObject root, params string[] path)
-    {
-        Transform t = root.transform;
-        foreach (string name in path) t = t.GetChildWithName(name);
-        return t.gameObject;
-    }
 }

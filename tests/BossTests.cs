@@ -7,7 +7,6 @@ using Priravia.Behaviours.Move;
 using Priravia.Behaviours.Simple;
 using Priravia.Behaviours.Variation;
 using Priravia.Engine.Core;
-using Priravia.Engine.Tools;
 using UnityEngine;
 using Xunit;
 
@@ -176,13 +175,6 @@ public class BossTests : SceneTest
     }
 
     private static MaterialOpacityFade Attack(GameObject pool) => EnemyTests.Scenery("Scenery", Create("Pattern", pool, null, typeof(AttackPattern)), 0f);
-
-    private static GameObject Child(GameObject root, params string[] path)
-    {
-        Transform t = root.transform;
-        foreach (string name in path) t = t.GetChildWithName(name);
-        return t.gameObject;
-    }
 
     /// <summary>The skull a SkullBossManager looks up under it.</summary>
     private static GameObject Skull(string name, GameObject parent, params Type[] components)

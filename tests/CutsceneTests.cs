@@ -60,7 +60,7 @@ public class CutsceneTests : SceneTest
         Run(1f);
         Press(KeyCode.R);
         Assert.Same(level, GameEngine.Instance.NextLayout);
-        Assert.Contains(Fabric.EventManager.Instance.PostedEvents, e => e.EventName == "Sfx/Menu/Skip");
+        Assert.True(Posted("Sfx/Menu/Skip"));
         Run(1.5f);
         Assert.Same(level, GameEngine.Instance.CurrentLayout);
     }

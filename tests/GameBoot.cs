@@ -27,9 +27,9 @@ public static class GameBoot
     /// Steam platform keeps its saves).</summary>
     public static string Folder { get; private set; }
 
-    /// <summary>Boots into a fresh folder and runs until the layout is shown (at most maxSeconds).
-    /// Returns what the run printed.</summary>
-    public static string Boot(string layoutName = "MainMenu", float maxSeconds = 30f)
+    /// <summary>Boots into a fresh folder and runs until the layout is shown. Returns what the run
+    /// printed.</summary>
+    public static string Boot(string layoutName = "MainMenu")
     {
         Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
@@ -41,7 +41,7 @@ public static class GameBoot
             EngineLoop.Reset("Loading");
             SceneManager.sceneLoaded += CreateSceneObjects;
             new GameObject("GameEngineLoader").AddComponent<GameEngineLoader>();
-            RunUntil(layoutName, maxSeconds);
+            RunUntil(layoutName);
         });
     }
 

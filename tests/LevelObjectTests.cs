@@ -271,9 +271,6 @@ public class LevelObjectTests : SceneTest
         return teleporter;
     }
 
-    private static int Count(string eventName, EventAction action) =>
-        EventManager.Instance.PostedEvents.Count(e => e.EventName == eventName && e.Action == action);
-
     private static Water Pool(float height, float levelChange)
     {
         GameObject pool = Create("Water", null, null, typeof(Triggerable), typeof(Water));

@@ -1,14 +1,17 @@
 using System;
 using System.Globalization;
+using System.IO;
 using InControl;
 using Fabric;
+using Priravia.Behaviours.Simple;
 using Priravia.Engine.Control;
 using Priravia.Engine.Options;
+using Priravia.Engine.Platforms;
 using Priravia.Engine.Save;
 using Priravia.Engine.Tools;
 using Xunit;
 
-// Options as the menus change them, saved, and read back by the next start.
+// Options as the menus change them, saved, and read back by the next start (a damaged file too).
 public class OptionsBootTests : IDisposable
 {
     [Fact]
@@ -27,6 +30,19 @@ public class OptionsBootTests : IDisposable
         Assert.Equal(30, OptionsData.Settings.MusicVolume.Volume);
         Assert.Equal(0.3f, FabricManager.Instance.transform.GetChildWithName("Music").GetComponent<GroupComponent>().Volume, 3);
     }
+
+    [Fact]
+    public void DamagedOptionsFileIsReplacedByFreshOptions()
+    {
+        GameBoot.Boot();
+        File.WriteAllText(OptionsFile(), "damaged");
+
+        GameBoot.Reboot();
+        Assert.Equal(100, OptionsData.Settings.MusicVolume.Volume);
+        Assert.NotEqual("damaged", File.ReadAllText(OptionsFile()));
+    }
+
+    private static string OptionsFile() => Path.Combine(SingletonBehaviour<Platform>.Instance.SaveDirectoryPath(), "Options.dat");
 
     [Fact]
     public void FirstRunOnAFrenchSystemIsInFrenchWithAzertyKeys()

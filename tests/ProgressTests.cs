@@ -10,7 +10,7 @@ public class ProgressTests : SceneTest
     internal static void Play(Level level, float seconds)
     {
         level.LevelStarted();
-        EngineLoop.Run(seconds, GameBoot.Step);
+        Run(seconds);
         level.PortalReached();
     }
 

@@ -12,14 +12,14 @@ public class SpeedrunTests : SceneTest
         Level level = EnterLevel(null);
         level.LevelStarted();
         float start = SpeedrunManager.Instance.TotalTime;
-        EngineLoop.Run(1f, GameBoot.Step);
+        Run(1f);
         Input.PressKey(KeyCode.Escape);
-        EngineLoop.Run(1f, GameBoot.Step);
+        Run(1f);
         Assert.True(GameEngine.Instance.Pause);
         Input.PressKey(KeyCode.Escape);
-        EngineLoop.Step(GameBoot.Step);
+        Run(Step);
         GameEngine.Instance.InGameCutscene = true;
-        EngineLoop.Run(1f, GameBoot.Step);
+        Run(1f);
         Assert.Equal(1f, level.LevelTimer.TimeSinceStarted, 1);
         Assert.Equal(3f, SpeedrunManager.Instance.TotalTime - start, 1);
     }
@@ -33,7 +33,7 @@ public class SpeedrunTests : SceneTest
             ProgressTests.Play(level, seconds);
             // Restart, as the restart key does.
             Input.PressKey(KeyCode.R);
-            EngineLoop.Run(2f, GameBoot.Step);
+            Run(2f);
         }
         Assert.Equal(0.5f, level.SaveData.bestTime, 1);
     }

@@ -63,22 +63,6 @@ public class VisualBehaviourTests : SceneTest
     }
 
     [Fact]
-    public void RotateToArrivesAndRaisesItsEvent()
-    {
-        Boot();
-        RotateTo rotate = CreateAwake<RotateTo>("Rotor");
-        int completed = 0;
-        rotate.RotationComplete += () => completed++;
-
-        rotate.RotateToward(90f);
-        Run(3f, () => completed > 0);
-        Assert.Equal(1, completed);
-        Assert.Equal(90f, rotate.Angle);
-        Assert.Equal(90f, rotate.transform.localEulerAngles.z, 3);
-        Assert.False(rotate.Active);
-    }
-
-    [Fact]
     public void BlinkChainsItsPhasesAndRaisesEachEventOnce()
     {
         Boot();
@@ -254,6 +238,7 @@ public class VisualBehaviourTests : SceneTest
         Run(5f, () => completed > 0);
         Assert.Equal(450f, rotate.Angle);
         Assert.Equal(90f, rotate.transform.localEulerAngles.z, 3);
+        Assert.False(rotate.Active);
         rotate.StopRotate();
         Assert.Equal(1, completed);
     }

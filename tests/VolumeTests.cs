@@ -9,18 +9,13 @@ using Xunit;
 // Volumes: each setting drives its Fabric group or the master mixer.
 public class VolumeTests
 {
-    // The Fabric object as the engine creates it; the group of that name in it.
-    internal static GroupComponent FabricGroup(string name)
-    {
-        Layout.CreateGameObject(GameEngine.BASIC_PREFABS_DIR + "Fabric");
-        return FabricManager.Instance.transform.GetChildWithName(name).GetComponent<GroupComponent>();
-    }
-
     [Fact]
     public void MutedVolumeSilencesItsGroupAndKeepsItsLevel()
     {
         EngineLoop.Reset();
-        GroupComponent music = FabricGroup("Music");
+        // The Fabric object as the engine creates it.
+        Layout.CreateGameObject(GameEngine.BASIC_PREFABS_DIR + "Fabric");
+        GroupComponent music = FabricManager.Instance.transform.GetChildWithName("Music").GetComponent<GroupComponent>();
         MusicVolume volume = new MusicVolume { Volume = 40 };
         Assert.Equal(0.4f, music.Volume, 3);
         volume.Active = false;

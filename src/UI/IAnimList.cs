@@ -7,7 +7,7 @@ namespace Priravia.UI
     /// </summary>
     public interface IAnimList
     {
-        Sprite this[string name, bool selected = false] { get; }
+        Sprite this[string name, bool selected] { get; }
 
         void Init();
 

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace Priravia.UI
 {
     /// <summary>
@@ -7,6 +5,5 @@ namespace Priravia.UI
     /// </summary>
     public interface IHorizontalMenuElement
     {
-        List<SelectableButton> GetButtons();
     }
 }

@@ -18,8 +18,6 @@ namespace Fabric
 
         private readonly Dictionary<string, float> globalParameters = new Dictionary<string, float>();
 
-        private readonly Dictionary<string, float> globalParameterTimes = new Dictionary<string, float>();
-
         public static EventManager Instance { get; private set; }
 
         /// <summary>
@@ -90,12 +88,11 @@ namespace Fabric
         }
 
         /// <summary>
-        /// Sets a parameter shared by the whole mix, reached in transitionTime seconds.
+        /// Sets a parameter shared by the whole mix; nothing is mixed, so it takes the value at once.
         /// </summary>
         public void SetGlobalParameter(string parameterName, float value, float transitionTime)
         {
             globalParameters[parameterName] = value;
-            globalParameterTimes[parameterName] = transitionTime;
         }
 
         /// <summary>
@@ -105,15 +102,6 @@ namespace Fabric
         {
             float value;
             return globalParameters.TryGetValue(parameterName, out value) ? value : 0f;
-        }
-
-        /// <summary>
-        /// The transition time given with the last value of this global parameter, or 0.
-        /// </summary>
-        public float GetGlobalParameterTime(string parameterName)
-        {
-            float time;
-            return globalParameterTimes.TryGetValue(parameterName, out time) ? time : 0f;
         }
 
         /// <summary>

@@ -21,10 +21,5 @@ namespace Fabric
         public EventAction Action { get; }
 
         public GameObject Target { get; }
-
-        public override string ToString()
-        {
-            return EventName + " " + Action + (Target != null ? " on " + Target.name : string.Empty);
-        }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the InControl input library: BindingSource, one key, mouse button or controller control bound to an action.
 using System;
 using System.Text;
+using UnityEngine;
 
 namespace InControl
 {
@@ -58,76 +59,87 @@ namespace InControl
 		{
 			return Name;
 		}
-
-		/// <summary>"UpArrow" gives "Up Arrow", "LeftStickUp" gives "Left Stick Up".</summary>
-		internal static string SplitWords(string name)
-		{
-			StringBuilder result = new StringBuilder();
-			for (int i = 0; i < name.Length; i++)
-			{
-				if (i > 0 && char.IsUpper(name[i]) && char.IsLower(name[i - 1]))
-				{
-					result.Append(' ');
-				}
-				result.Append(name[i]);
-			}
-			return result.ToString();
-		}
 	}
 
-	public class KeyBindingSource : BindingSource
+	/// <summary>A source bound to one member of T: a Key, a Mouse button or an InputControlType.</summary>
+	public abstract class BindingSource<T> : BindingSource where T : struct, Enum
 	{
-		public KeyBindingSource(Key control)
+		protected BindingSource(T control)
 		{
 			Control = control;
 		}
 
-		public Key Control { get; private set; }
+		public T Control { get; private set; }
 
-		public override string Name { get { return SplitWords(Control.ToString()); } }
+		/// <summary>The control's name in words: "UpArrow" gives "Up Arrow", "LeftStickUp" gives "Left Stick Up".</summary>
+		public override string Name
+		{
+			get
+			{
+				string name = Control.ToString();
+				StringBuilder result = new StringBuilder();
+				for (int i = 0; i < name.Length; i++)
+				{
+					if (i > 0 && char.IsUpper(name[i]) && char.IsLower(name[i - 1]))
+					{
+						result.Append(' ');
+					}
+					result.Append(name[i]);
+				}
+				return result.ToString();
+			}
+		}
+
+		internal override string SaveValue { get { return Control.ToString(); } }
+	}
+
+	/// <summary>A key of the engine stand-in's keyboard (UnityEngine.Input).</summary>
+	public class KeyBindingSource : BindingSource<Key>
+	{
+		public KeyBindingSource(Key control) : base(control)
+		{
+		}
 
 		internal override float GetValue(InputDevice device)
 		{
-			return KeyReader.IsDown(Control) ? 1f : 0f;
+			// A Key has the name of its KeyCode, but for PadEnter.
+			KeyCode code = Control == Key.PadEnter ? KeyCode.KeypadEnter : Enum.Parse<KeyCode>(Control.ToString());
+			return Input.GetKey(code) ? 1f : 0f;
 		}
 
 		internal override string SaveKind { get { return "Key"; } }
-		internal override string SaveValue { get { return Control.ToString(); } }
 	}
 
-	public class MouseBindingSource : BindingSource
+	/// <summary>A button of the engine stand-in's mouse (UnityEngine.Input).</summary>
+	public class MouseBindingSource : BindingSource<Mouse>
 	{
-		public MouseBindingSource(Mouse control)
+		public MouseBindingSource(Mouse control) : base(control)
 		{
-			Control = control;
 		}
 
-		public Mouse Control { get; private set; }
-
-		public override string Name { get { return MouseReader.Name(Control); } }
+		public override string Name
+		{
+			get { return Control == Mouse.LeftButton ? "Left Mouse" : Control == Mouse.RightButton ? "Right Mouse" : "Mouse 5"; }
+		}
 
 		internal override float GetValue(InputDevice device)
 		{
-			return MouseReader.IsDown(Control) ? 1f : 0f;
+			// The engine's button index: 0 left, 1 right, 4 the fifth button.
+			int index = Control == Mouse.LeftButton ? 0 : Control == Mouse.RightButton ? 1 : 4;
+			return Input.GetMouseButton(index) ? 1f : 0f;
 		}
 
 		internal override string SaveKind { get { return "Mouse"; } }
-		internal override string SaveValue { get { return Control.ToString(); } }
 	}
 
 	/// <summary>
 	/// A control of a known controller; read from the given device, or from every attached one when none is given.
 	/// </summary>
-	public class DeviceBindingSource : BindingSource
+	public class DeviceBindingSource : BindingSource<InputControlType>
 	{
-		public DeviceBindingSource(InputControlType control)
+		public DeviceBindingSource(InputControlType control) : base(control)
 		{
-			Control = control;
 		}
-
-		public InputControlType Control { get; private set; }
-
-		public override string Name { get { return SplitWords(Control.ToString()); } }
 
 		internal override float GetValue(InputDevice device)
 		{
@@ -144,22 +156,16 @@ namespace InControl
 		}
 
 		internal override string SaveKind { get { return "Device"; } }
-		internal override string SaveValue { get { return Control.ToString(); } }
 	}
 
 	/// <summary>
 	/// A control of a controller with no known layout. No such controller is attached here, so it reads 0.
 	/// </summary>
-	public class UnknownDeviceBindingSource : BindingSource
+	public class UnknownDeviceBindingSource : BindingSource<InputControlType>
 	{
-		public UnknownDeviceBindingSource(InputControlType control)
+		public UnknownDeviceBindingSource(InputControlType control) : base(control)
 		{
-			Control = control;
 		}
-
-		public InputControlType Control { get; private set; }
-
-		public override string Name { get { return SplitWords(Control.ToString()); } }
 
 		internal override float GetValue(InputDevice device)
 		{
@@ -167,6 +173,5 @@ namespace InControl
 		}
 
 		internal override string SaveKind { get { return "UnknownDevice"; } }
-		internal override string SaveValue { get { return Control.ToString(); } }
 	}
 }

@@ -21,13 +21,11 @@ namespace InControl
 		}
 
 		/// <summary>
-		/// On the engine's Reset the devices are forgotten; the action sets belong to the game's code and
-		/// stay. The update stays subscribed exactly once.
+		/// On the engine's Reset (which keeps BeforeUpdate's subscribers) the devices are forgotten; the
+		/// action sets belong to the game's code and stay.
 		/// </summary>
 		static void OnEngineReset()
 		{
-			EngineLoop.BeforeUpdate -= UpdateFrame;
-			EngineLoop.BeforeUpdate += UpdateFrame;
 			devices.Clear();
 			activeDevice = null;
 			lastPressed.Clear();
@@ -128,32 +126,33 @@ namespace InControl
 			List<KeyValuePair<BindingSource, InputDevice>> pressed = new List<KeyValuePair<BindingSource, InputDevice>>();
 			foreach (Key key in Enum.GetValues(typeof(Key)))
 			{
-				if (KeyReader.IsDown(key))
-				{
-					pressed.Add(new KeyValuePair<BindingSource, InputDevice>(new KeyBindingSource(key), null));
-				}
+				AddIfPressed(pressed, new KeyBindingSource(key), null);
 			}
 			foreach (Mouse button in Enum.GetValues(typeof(Mouse)))
 			{
-				if (MouseReader.IsDown(button))
-				{
-					pressed.Add(new KeyValuePair<BindingSource, InputDevice>(new MouseBindingSource(button), null));
-				}
+				AddIfPressed(pressed, new MouseBindingSource(button), null);
 			}
 			foreach (InputDevice device in devices)
 			{
 				foreach (InputControlType control in Enum.GetValues(typeof(InputControlType)))
 				{
 					// Axes are not bound by listening: their directions are.
-					bool axis = control == InputControlType.DPadX || control == InputControlType.DPadY ||
-					            control == InputControlType.LeftStickX || control == InputControlType.LeftStickY;
-					if (!axis && device.GetValue(control) > 0f)
+					if (control != InputControlType.DPadX && control != InputControlType.DPadY &&
+					    control != InputControlType.LeftStickX && control != InputControlType.LeftStickY)
 					{
-						pressed.Add(new KeyValuePair<BindingSource, InputDevice>(new DeviceBindingSource(control), device));
+						AddIfPressed(pressed, new DeviceBindingSource(control), device);
 					}
 				}
 			}
 			return pressed;
+		}
+
+		static void AddIfPressed(List<KeyValuePair<BindingSource, InputDevice>> pressed, BindingSource source, InputDevice device)
+		{
+			if (source.GetValue(device) > 0f)
+			{
+				pressed.Add(new KeyValuePair<BindingSource, InputDevice>(source, device));
+			}
 		}
 	}
 }

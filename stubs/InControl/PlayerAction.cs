@@ -198,11 +198,11 @@ namespace InControl
 				}
 			}
 
-			if (replacing && bindings.Contains(replace))
+			if (replacing)
 			{
 				ReplaceBinding(replace, binding);
 			}
-			else if (!bindings.Contains(binding))
+			else
 			{
 				bindings.Add(binding);
 			}

@@ -34,11 +34,6 @@ namespace Steamworks
             return callback;
         }
 
-        public void Unregister()
-        {
-            registered.Remove(this);
-        }
-
         internal static void Dispatch(T data)
         {
             foreach (Callback<T> callback in registered.ToArray())

@@ -1,4 +1,4 @@
-// Stand-in for Steamworks.NET: the Steam API's start, stop and callback delivery.
+// Stand-in for Steamworks.NET: the Steam API's callback delivery.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -6,10 +6,9 @@ using UnityEngine;
 namespace Steamworks
 {
     /// <summary>
-    /// There is no Steam client here: Init always succeeds, as for a signed-in user. Results are
-    /// queued as callbacks and delivered to the handlers made by Callback&lt;T&gt;.Create when
-    /// RunCallbacks is called (the SteamManager does so every frame). The engine's Reset drops
-    /// the callbacks not delivered yet.
+    /// There is no Steam client here. Results are queued as callbacks and delivered to the handlers
+    /// made by Callback&lt;T&gt;.Create when RunCallbacks is called (the SteamManager does so every
+    /// frame). The engine's Reset drops the callbacks not delivered yet.
     /// </summary>
     public static class SteamAPI
     {
@@ -18,20 +17,6 @@ namespace Steamworks
         static SteamAPI()
         {
             EngineLoop.Resetting += pendingCallbacks.Clear;
-        }
-
-        internal static bool Initialized { get; private set; }
-
-        public static bool Init()
-        {
-            Initialized = true;
-            return true;
-        }
-
-        public static void Shutdown()
-        {
-            Initialized = false;
-            pendingCallbacks.Clear();
         }
 
         /// <summary>

@@ -1,17 +1,15 @@
-// Stand-in for Steamworks.NET: the object that starts the Steam API and runs its callbacks.
+// Stand-in for Steamworks.NET: the object that runs the Steam API's callbacks.
 using UnityEngine;
 
 namespace Steamworks
 {
     /// <summary>
-    /// Made on first use of Initialized, kept across scenes. Starts the Steam API, and delivers
-    /// its queued callbacks every frame.
+    /// Made on first use of Initialized (again after the engine's Reset destroyed it), kept across
+    /// scenes. Always initialized, as for a signed-in user; delivers the queued callbacks every frame.
     /// </summary>
     public class SteamManager : MonoBehaviour
     {
         private static SteamManager instance;
-
-        private bool initialized;
 
         public static bool Initialized
         {
@@ -22,27 +20,14 @@ namespace Steamworks
                     GameObject gameObject = new GameObject("SteamManager");
                     DontDestroyOnLoad(gameObject);
                     instance = gameObject.AddComponent<SteamManager>();
-                    instance.initialized = SteamAPI.Init();
                 }
-                return instance.initialized;
+                return true;
             }
         }
 
         protected void Update()
         {
-            if (initialized)
-            {
-                SteamAPI.RunCallbacks();
-            }
-        }
-
-        protected void OnDestroy()
-        {
-            if (instance == this)
-            {
-                instance = null;
-                SteamAPI.Shutdown();
-            }
+            SteamAPI.RunCallbacks();
         }
     }
 }

@@ -17,14 +17,10 @@ namespace Steamworks
         private static readonly List<string> pending = new List<string>();
 
         /// <summary>
-        /// Queues a UserStatsReceived_t; false when the Steam API is not initialized.
+        /// Queues a UserStatsReceived_t.
         /// </summary>
         public static bool RequestCurrentStats()
         {
-            if (!SteamAPI.Initialized)
-            {
-                return false;
-            }
             SteamAPI.QueueCallback(new UserStatsReceived_t
             {
                 m_nGameID = GameId(),
@@ -35,14 +31,10 @@ namespace Steamworks
 
         /// <summary>
         /// Queues a UserStatsStored_t, then a UserAchievementStored_t for each achievement set
-        /// since the last store; false when the Steam API is not initialized.
+        /// since the last store.
         /// </summary>
         public static bool StoreStats()
         {
-            if (!SteamAPI.Initialized)
-            {
-                return false;
-            }
             ulong gameId = GameId();
             SteamAPI.QueueCallback(new UserStatsStored_t
             {

@@ -12,10 +12,6 @@ namespace UnityEngine
         public float inTangent;
         public float outTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;
@@ -32,27 +28,13 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        private Keyframe[] keyframes = new Keyframe[0];
+        private readonly Keyframe[] keyframes;
 
-        /// <summary>A curve with no keys (evaluates to 0); a prefab file sets its "keys".</summary>
-        public AnimationCurve()
-        {
-        }
-
+        /// <summary>A curve through the keys, taken in time order; with none it evaluates to 0.</summary>
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        /// <summary>The keys, kept sorted by time.</summary>
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])keyframes.Clone(); }
-            set
-            {
-                keyframes = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(keyframes, (a, b) => a.time.CompareTo(b.time));
-            }
+            keyframes = (Keyframe[])keys.Clone();
+            Array.Sort(keyframes, (a, b) => a.time.CompareTo(b.time));
         }
 
         public float Evaluate(float time)

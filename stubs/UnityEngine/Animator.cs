@@ -10,7 +10,7 @@ namespace UnityEngine
     /// of them; triggers lead to states through AddTransition, or to the known state of the same
     /// name. State changes (Play, triggers, entryState) take effect at the Animator's next Update,
     /// which the frame loop calls: the old state's behaviours get OnStateExit, the new state's
-    /// OnStateEnter, then every Update the current state's behaviours get OnStateUpdate.
+    /// OnStateEnter.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -21,8 +21,6 @@ namespace UnityEngine
         }
 
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        private Dictionary<string, float> floats = new Dictionary<string, float>();
-        private Dictionary<string, int> ints = new Dictionary<string, int>();
         private List<string> triggers = new List<string>();
         private List<Attached> behaviours = new List<Attached>();
         private Dictionary<string, string> transitions = new Dictionary<string, string>();
@@ -30,13 +28,11 @@ namespace UnityEngine
 
         private string currentState;
         private string pendingState;
-        private float pendingTime;
-        private float stateTime;
 
         /// <summary>State entered by the first Update when no other state was played.</summary>
         public string entryState;
 
-        /// <summary>Playback speed of the states; 0 holds their time.</summary>
+        /// <summary>Playback speed of the states; 0 pauses them.</summary>
         public float speed { get; set; } = 1f;
 
         #region Behaviours and states
@@ -54,6 +50,13 @@ namespace UnityEngine
         public void AddTransition(string trigger, string stateName)
         {
             transitions[trigger] = stateName;
+            knownStates.Add(stateName);
+        }
+
+        /// <summary>Leaves the current state for stateName at the next Update.</summary>
+        public void Play(string stateName)
+        {
+            pendingState = stateName;
             knownStates.Add(stateName);
         }
 
@@ -80,32 +83,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        /// <summary>Leaves the current state for stateName at the next Update.</summary>
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
-        {
-            pendingState = stateName;
-            pendingTime = normalizedTime;
-            knownStates.Add(stateName);
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return StateInfo();
-        }
-
-        /// <summary>A number standing for a state or parameter name; the same name gives the same number.</summary>
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                int hash = (int)2166136261;
-                foreach (char c in name ?? string.Empty)
-                {
-                    hash = (hash ^ c) * 16777619;
-                }
-                return hash;
-            }
-        }
         #endregion
 
         #region Parameters
@@ -129,26 +106,6 @@ namespace UnityEngine
         public bool GetBool(string name)
         {
             return bools.TryGetValue(name, out bool value) ? value : triggers.Contains(name);
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            floats[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float value) ? value : 0f;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            ints[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return ints.TryGetValue(name, out int value) ? value : 0;
         }
         #endregion
 
@@ -182,12 +139,9 @@ namespace UnityEngine
         {
             OwnBehaviours();
             bools.Clear();
-            floats.Clear();
-            ints.Clear();
             triggers.Clear();
             currentState = null;
             pendingState = null;
-            stateTime = 0f;
         }
 
         // Called by the frame loop once per frame.
@@ -210,7 +164,6 @@ namespace UnityEngine
                     {
                         triggers.Remove(trigger);
                         pendingState = target;
-                        pendingTime = 0f;
                         break;
                     }
                 }
@@ -221,27 +174,15 @@ namespace UnityEngine
                 pendingState = null;
                 if (currentState != null)
                 {
-                    AnimatorStateInfo leaving = StateInfo();
                     foreach (StateMachineBehaviour behaviour in BehavioursOf(currentState))
                     {
-                        behaviour.OnStateExit(this, leaving, 0);
+                        behaviour.OnStateExit(this, new AnimatorStateInfo(), 0);
                     }
                 }
                 currentState = next;
-                stateTime = pendingTime;
-                AnimatorStateInfo entering = StateInfo();
                 foreach (StateMachineBehaviour behaviour in BehavioursOf(currentState))
                 {
-                    behaviour.OnStateEnter(this, entering, 0);
-                }
-            }
-            else if (currentState != null)
-            {
-                stateTime += Time.deltaTime * speed;
-                AnimatorStateInfo info = StateInfo();
-                foreach (StateMachineBehaviour behaviour in BehavioursOf(currentState))
-                {
-                    behaviour.OnStateUpdate(this, info, 0);
+                    behaviour.OnStateEnter(this, new AnimatorStateInfo(), 0);
                 }
             }
         }
@@ -254,18 +195,6 @@ namespace UnityEngine
                 if (attached.state == null || attached.state == state) list.Add(attached.behaviour);
             }
             return list;
-        }
-
-        private AnimatorStateInfo StateInfo()
-        {
-            if (currentState == null) return new AnimatorStateInfo();
-            return new AnimatorStateInfo
-            {
-                name = currentState,
-                shortNameHash = StringToHash(currentState),
-                // Every state plays for one second.
-                normalizedTime = stateTime,
-            };
         }
         #endregion
     }

@@ -14,7 +14,7 @@ namespace UnityEngine
             max = new Vector2(float.NegativeInfinity, float.NegativeInfinity);
             for (int i = 0; i < 4; i++)
             {
-                Vector2 corner = offset + new Vector2(i % 2 == 0 ? -half.x : half.x, i < 2 ? -half.y : half.y);
+                Vector2 corner = new Vector2(i % 2 == 0 ? -half.x : half.x, i < 2 ? -half.y : half.y);
                 Vector2 world = transform.TransformPoint(corner);
                 min = new Vector2(Mathf.Min(min.x, world.x), Mathf.Min(min.y, world.y));
                 max = new Vector2(Mathf.Max(max.x, world.x), Mathf.Max(max.y, world.y));

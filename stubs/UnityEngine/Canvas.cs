@@ -5,20 +5,9 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        [SerializeField] private Camera worldCameraValue;
-        [SerializeField] private string sortingLayerNameValue = "Default";
-
         /// <summary>The camera the canvas is drawn for.</summary>
-        public Camera worldCamera
-        {
-            get { return worldCameraValue; }
-            set { worldCameraValue = value; }
-        }
+        public Camera worldCamera { get; set; }
 
-        public string sortingLayerName
-        {
-            get { return sortingLayerNameValue; }
-            set { sortingLayerNameValue = value; }
-        }
+        public string sortingLayerName { get; set; } = "Default";
     }
 }

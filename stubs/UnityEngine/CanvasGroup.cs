@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class CanvasGroup : Behaviour
     {
-        [SerializeField] private float alphaValue = 1f;
+        private float alphaValue = 1f;
 
         /// <summary>Opacity, from 0 (invisible) to 1; kept between those bounds.</summary>
         public float alpha

@@ -15,12 +15,13 @@ namespace UnityEngine
         private static readonly Assembly engineAssembly = typeof(Object).Assembly;
 
         /// <summary>
-        /// Copies original with its children and components into the active scene. map takes each
-        /// original object and component to its copy. The copies get Awake and OnEnable last.
+        /// Copies original with its children and components into the active scene. The copies get
+        /// Awake and OnEnable last.
         /// </summary>
-        internal static GameObject CloneHierarchy(GameObject original, out Dictionary<object, object> map)
+        internal static GameObject CloneHierarchy(GameObject original)
         {
-            map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            // Each original object and component to its copy.
+            Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CopyTree(original, null, map);
             copy.name = original.name + "(Clone)";
             foreach (KeyValuePair<object, object> pair in map)
@@ -53,11 +54,10 @@ namespace UnityEngine
 
         // Copies the fields of a component: every field of an engine stand-in type; for the game's
         // types the fields Unity saves (public or [SerializeField], not [NonSerialized], of a saved
-        // type) and the ones a prefab file set.
+        // type).
         private static void CopyFields(Component source, Component copy, Dictionary<object, object> map)
         {
             if (source is Behaviour behaviour) ((Behaviour)copy).SetEnabledSilently(behaviour.enabled);
-            copy.prefabFields = source.prefabFields;
             for (Type type = source.GetType(); !IsCoreType(type); type = type.BaseType)
             {
                 bool engineType = type.Assembly == engineAssembly;
@@ -66,7 +66,7 @@ namespace UnityEngine
                     if (typeof(Delegate).IsAssignableFrom(field.FieldType)) continue;
                     bool saved = ((field.IsPublic && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false)) || field.IsDefined(typeof(SerializeField), false))
                         && IsSavedType(field.FieldType);
-                    if (engineType || saved || (source.prefabFields != null && source.prefabFields.Contains(field)))
+                    if (engineType || saved)
                     {
                         field.SetValue(copy, CopyValue(field.GetValue(source), map, 0));
                     }

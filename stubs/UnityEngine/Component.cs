@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Component, a part attached to a GameObject.
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -10,26 +9,15 @@ namespace UnityEngine
         internal bool awoken;
         internal bool started;
 
-        // Fields a prefab file set on this component (a template's): Instantiate copies them too.
-        internal HashSet<FieldInfo> prefabFields;
-
         public GameObject gameObject { get; internal set; }
 
         public Transform transform => gameObject.transform;
 
         /// <summary>The name of the GameObject.</summary>
-        public override string name
-        {
-            get { return gameObject.name; }
-            set { gameObject.name = value; }
-        }
+        public override string name => gameObject.name;
 
         /// <summary>The tag of the GameObject.</summary>
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
+        public string tag => gameObject.tag;
 
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 

@@ -7,7 +7,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public readonly Type requiredComponent;
+        internal readonly Type requiredComponent;
 
         public RequireComponent(Type requiredComponent)
         {

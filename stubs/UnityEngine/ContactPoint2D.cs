@@ -5,8 +5,5 @@ namespace UnityEngine
     {
         /// <summary>World point of the contact.</summary>
         public Vector2 point { get; internal set; }
-
-        /// <summary>Unit direction pointing from the other collider toward this one.</summary>
-        public Vector2 normal { get; internal set; }
     }
 }

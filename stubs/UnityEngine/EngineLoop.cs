@@ -10,8 +10,8 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        /// <summary>The name of the active scene at start, unless Reset names another.</summary>
-        public const string DefaultFirstScene = "Main";
+        // The name of the active scene at start, unless Reset names another.
+        internal const string DefaultFirstScene = "Main";
 
         private const BindingFlags Methods = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -63,7 +63,7 @@ namespace UnityEngine
             CallStart();
 
             fixedTimeToRun += deltaTime;
-            while (Time.fixedDeltaTime > 0f && fixedTimeToRun >= Time.fixedDeltaTime - 1e-6)
+            while (fixedTimeToRun >= Time.fixedDeltaTime - 1e-6)
             {
                 fixedTimeToRun -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
@@ -97,9 +97,6 @@ namespace UnityEngine
                 Step(step);
             }
         }
-
-        /// <summary>Sends OnApplicationFocus(focus) to the active behaviours.</summary>
-        public static void Focus(bool focus) => Broadcast("OnApplicationFocus", false, focus);
 
         /// <summary>
         /// Back to the start, for tests: every object is destroyed without messages, loaded assets
@@ -172,7 +169,6 @@ namespace UnityEngine
         {
             MethodInfo method = FindMessage(component.GetType(), name, arguments.Length);
             if (method == null) return;
-            if (arguments.Length == 1 && arguments[0] != null && !method.GetParameters()[0].ParameterType.IsInstanceOfType(arguments[0])) return;
             try
             {
                 method.Invoke(component, arguments);
@@ -185,7 +181,7 @@ namespace UnityEngine
 
         // Sends a message to every enabled component of the active objects (that has had Start,
         // for the update messages).
-        private static void Broadcast(string name, bool startedOnly = true, params object[] arguments)
+        private static void Broadcast(string name, bool startedOnly = true)
         {
             foreach (GameObject gameObject in Objects.ToArray())
             {
@@ -194,7 +190,7 @@ namespace UnityEngine
                     if (component.destroyed || !component.awoken || (startedOnly && !component.started)) continue;
                     if (component is Behaviour behaviour && !behaviour.enabled) continue;
                     if (!gameObject.activeInHierarchy) break;
-                    Call(component, name, arguments);
+                    Call(component, name);
                 }
             }
         }
@@ -323,7 +319,7 @@ namespace UnityEngine
                     }
                 }
                 gameObject.transform.Detach();
-                foreach (GameObject member in tree) MarkDestroyed(member);
+                MarkDestroyed(gameObject);
             }
             else if (obj is Component component)
             {

@@ -64,7 +64,7 @@ namespace UnityEngine
         /// attributes ask for; on an active object it gets Awake then OnEnable.</summary>
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-        internal Component AddComponent(Type type)
+        private Component AddComponent(Type type)
         {
             AddRequiredComponents(type);
             Component component = AttachNew(type);
@@ -72,17 +72,13 @@ namespace UnityEngine
             return component;
         }
 
-        // Adds the components that type requires and that are missing (with their messages, on an
-        // object that is not a template).
+        // Adds the components that type requires and that are missing.
         internal void AddRequiredComponents(Type type)
         {
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 Type required = require.requiredComponent;
-                if (required == null || required.IsAbstract || GetComponent(required) != null) continue;
-                AddRequiredComponents(required);
-                Component component = AttachNew(required);
-                if (!isTemplate) EngineLoop.RefreshComponent(component);
+                if (!required.IsAbstract && GetComponent(required) == null) AddComponent(required);
             }
         }
 
@@ -105,7 +101,7 @@ namespace UnityEngine
             return component;
         }
 
-        internal Component GetComponent(Type type)
+        private Component GetComponent(Type type)
         {
             foreach (Component component in components)
             {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     /// <summary>
-    /// The keyboard and mouse state the scripts read. Mouse buttons are the keys KeyCode.Mouse0 to Mouse6.
+    /// The keyboard and mouse state the scripts read. Mouse buttons are the keys KeyCode.Mouse0 to Mouse4.
     /// Feed it with SetKey / PressKey / SetMousePosition; a change is seen at once. The frame loop calls
     /// NextFrame() once at the end of every frame, which clears the "went down / went up this frame" flags
     /// and releases the keys PressKey held for one frame.

@@ -8,16 +8,10 @@ namespace UnityEngine
 {
     public class Object
     {
-        private string objectName;
-
         // Set once the object is destroyed; from then on it compares equal to null.
         internal bool destroyed;
 
-        public virtual string name
-        {
-            get { return objectName; }
-            set { objectName = value; }
-        }
+        public virtual string name { get; set; }
 
         public static bool operator ==(Object x, Object y)
         {
@@ -39,9 +33,9 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
 
         /// <summary>
-        /// A copy of original. A GameObject (or a Component's GameObject) is copied with its
-        /// children and components; references that point inside the copied hierarchy are moved to
-        /// the copies, then the copies get Awake and OnEnable. Any other object is copied field by field.
+        /// A copy of original. A GameObject is copied with its children and components; references
+        /// that point inside the copied hierarchy are moved to the copies, then the copies get Awake
+        /// and OnEnable. Any other object (a Material) is copied field by field.
         /// </summary>
         public static T Instantiate<T>(T original) where T : Object
         {
@@ -49,15 +43,7 @@ namespace UnityEngine
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            if (original is GameObject gameObject)
-            {
-                return (T)(Object)Cloner.CloneHierarchy(gameObject, out _);
-            }
-            if (original is Component component)
-            {
-                Cloner.CloneHierarchy(component.gameObject, out Dictionary<object, object> map);
-                return (T)map[component];
-            }
+            if (original is GameObject gameObject) return (T)(Object)Cloner.CloneHierarchy(gameObject);
             return (T)Cloner.CloneObject(original);
         }
 
@@ -80,7 +66,7 @@ namespace UnityEngine
                 Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
                 return;
             }
-            SceneManager.MoveToDontDestroyOnLoad(gameObject);
+            gameObject.SetScene(SceneManager.dontDestroyOnLoad);
         }
 
         /// <summary>Every component of type T on the active objects of the loaded scenes.</summary>

@@ -6,7 +6,7 @@ namespace UnityEngine
     /// <summary>
     /// Time runs while playing (Update, called by the frame loop). A system that does not loop stops
     /// emitting after its duration; its last particles live startLifetime more seconds, and it stays
-    /// alive (IsAlive) until then, as after Stop. Play, Stop, Pause and Clear act on the child
+    /// alive (IsAlive) until then, as after Stop. Play, Stop and Pause act on the child
     /// systems too unless told otherwise.
     /// </summary>
     public class ParticleSystem : Component
@@ -17,12 +17,7 @@ namespace UnityEngine
         {
             public float constant;
 
-            public MinMaxCurve(float constant)
-            {
-                this.constant = constant;
-            }
-
-            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve { constant = constant };
         }
 
         /// <summary>A colour that may vary; only its constant colour is kept here.</summary>
@@ -30,104 +25,41 @@ namespace UnityEngine
         {
             public Color color;
 
-            public MinMaxGradient(Color color)
-            {
-                this.color = color;
-            }
-
-            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
+            public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient { color = color };
         }
 
-        /// <summary>A handle on the system: setting through a copy changes the system.</summary>
-        public struct MainModule
+        /// <summary>The system's main settings, kept by the system: a module read from it changes it.</summary>
+        public class MainModule
         {
-            private readonly ParticleSystem system;
-
-            internal MainModule(ParticleSystem system)
-            {
-                this.system = system;
-            }
-
             /// <summary>Length in seconds of one emission cycle.</summary>
-            public float duration
-            {
-                get { return system.duration; }
-                set { system.duration = value; }
-            }
+            public float duration { get; set; } = 5f;
 
-            public bool loop
-            {
-                get { return system.loop; }
-                set { system.loop = value; }
-            }
+            public bool loop { get; set; } = true;
 
-            /// <summary>Whether the system starts playing when its object becomes active.</summary>
-            public bool playOnAwake
-            {
-                get { return system.playOnAwake; }
-                set { system.playOnAwake = value; }
-            }
+            public MinMaxCurve startLifetime { get; set; } = 5f;
 
-            public MinMaxCurve startLifetime
-            {
-                get { return system.startLifetime; }
-                set { system.startLifetime = value; }
-            }
+            public MinMaxCurve startDelay { get; set; }
 
-            public MinMaxCurve startDelay
-            {
-                get { return system.startDelay; }
-                set { system.startDelay = value; }
-            }
-
-            public MinMaxGradient startColor
-            {
-                get { return system.startColor; }
-                set { system.startColor = value; }
-            }
+            public MinMaxGradient startColor { get; set; } = Color.white;
         }
 
-        /// <summary>A handle on the system: setting through a copy changes the system.</summary>
-        public struct EmissionModule
+        /// <summary>The system's emission settings, kept by the system: a module read from it changes it.</summary>
+        public class EmissionModule
         {
-            private readonly ParticleSystem system;
+            public bool enabled { get; set; } = true;
 
-            internal EmissionModule(ParticleSystem system)
-            {
-                this.system = system;
-            }
-
-            public bool enabled
-            {
-                get { return system.emissionEnabled; }
-                set { system.emissionEnabled = value; }
-            }
-
-            public MinMaxCurve rateOverTime
-            {
-                get { return system.rateOverTime; }
-                set { system.rateOverTime = value; }
-            }
+            public MinMaxCurve rateOverTime { get; set; } = 10f;
         }
         #endregion
-
-        private float duration = 5f;
-        private bool loop = true;
-        private bool playOnAwake = true;
-        private MinMaxCurve startLifetime = 5f;
-        private MinMaxCurve startDelay = 0f;
-        private MinMaxGradient startColor = Color.white;
-        private bool emissionEnabled = true;
-        private MinMaxCurve rateOverTime = 10f;
 
         private bool playing;
         private bool paused;
         // Seconds the last emitted particles still live after emission ended.
         private float remainingLife;
 
-        public MainModule main => new MainModule(this);
+        public MainModule main { get; } = new MainModule();
 
-        public EmissionModule emission => new EmissionModule(this);
+        public EmissionModule emission { get; } = new EmissionModule();
 
         /// <summary>Playback position in seconds within the current cycle.</summary>
         public float time { get; set; }
@@ -136,18 +68,8 @@ namespace UnityEngine
 
         public bool isPaused => paused;
 
-        public bool isStopped => !playing && !paused;
-
-        /// <summary>Whether new particles come out: playing, emission enabled, within the duration or looping.</summary>
-        public bool isEmitting => isPlaying && emissionEnabled && (loop || time < duration);
-
         #region Control
-        public void Play()
-        {
-            Play(true);
-        }
-
-        public void Play(bool withChildren)
+        public void Play(bool withChildren = true)
         {
             foreach (ParticleSystem system in Systems(withChildren))
             {
@@ -158,28 +80,18 @@ namespace UnityEngine
         }
 
         /// <summary>Stops emitting; the particles already out live on for startLifetime.</summary>
-        public void Stop()
-        {
-            Stop(true);
-        }
-
-        public void Stop(bool withChildren)
+        public void Stop(bool withChildren = true)
         {
             foreach (ParticleSystem system in Systems(withChildren))
             {
-                if (system.playing || system.paused) system.remainingLife = system.startLifetime.constant;
+                if (system.playing || system.paused) system.remainingLife = system.main.startLifetime.constant;
                 system.playing = false;
                 system.paused = false;
                 system.time = 0f;
             }
         }
 
-        public void Pause()
-        {
-            Pause(true);
-        }
-
-        public void Pause(bool withChildren)
+        public void Pause(bool withChildren = true)
         {
             foreach (ParticleSystem system in Systems(withChildren))
             {
@@ -187,25 +99,8 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Removes the particles out, without stopping the system.</summary>
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem system in Systems(withChildren))
-            {
-                system.remainingLife = 0f;
-            }
-        }
-
         /// <summary>Whether the system (and its children) still plays or has particles out.</summary>
-        public bool IsAlive()
-        {
-            return IsAlive(true);
-        }
+        public bool IsAlive() => IsAlive(true);
 
         public bool IsAlive(bool withChildren)
         {
@@ -233,14 +128,13 @@ namespace UnityEngine
 
         #region Frame
         // Called by the frame loop when the object first becomes active: the system starts
-        // stopped (a copy does not carry the original's playback), then plays if playOnAwake.
+        // playing from the start (a copy does not carry the original's playback).
         private void Awake()
         {
-            playing = false;
+            playing = true;
             paused = false;
             remainingLife = 0f;
             time = 0f;
-            if (playOnAwake) Play(false);
         }
 
         // Called by the frame loop once per frame.
@@ -251,18 +145,18 @@ namespace UnityEngine
             if (playing)
             {
                 time += deltaTime;
-                if (time >= duration)
+                if (time >= main.duration)
                 {
-                    if (loop)
+                    if (main.loop)
                     {
-                        time = duration > 0f ? time % duration : 0f;
+                        time = main.duration > 0f ? time % main.duration : 0f;
                     }
                     else
                     {
                         // The cycle ended: the system stops once its last particles have died.
                         playing = false;
                         time = 0f;
-                        remainingLife = startLifetime.constant;
+                        remainingLife = main.startLifetime.constant;
                     }
                 }
             }

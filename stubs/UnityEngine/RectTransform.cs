@@ -8,42 +8,16 @@ namespace UnityEngine
     /// </summary>
     public class RectTransform : Transform
     {
-        [SerializeField] private Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
-        [SerializeField] private Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
-        [SerializeField] private Vector2 pivotValue = new Vector2(0.5f, 0.5f);
-        [SerializeField] private Vector2 anchoredPositionValue;
-        [SerializeField] private Vector2 sizeDeltaValue;
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchorMin
-        {
-            get { return anchorMinValue; }
-            set { anchorMinValue = value; }
-        }
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchorMax
-        {
-            get { return anchorMaxValue; }
-            set { anchorMaxValue = value; }
-        }
-
-        public Vector2 pivot
-        {
-            get { return pivotValue; }
-            set { pivotValue = value; }
-        }
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
         /// <summary>Position of the pivot relative to the anchors.</summary>
-        public Vector2 anchoredPosition
-        {
-            get { return anchoredPositionValue; }
-            set { anchoredPositionValue = value; }
-        }
+        public Vector2 anchoredPosition { get; set; }
 
         /// <summary>Size of the rectangle beyond the distance between its anchors; its size when the anchors meet.</summary>
-        public Vector2 sizeDelta
-        {
-            get { return sizeDeltaValue; }
-            set { sizeDeltaValue = value; }
-        }
+        public Vector2 sizeDelta { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         private static readonly Dictionary<(Type, string), Object> loaded = new Dictionary<(Type, string), Object>();
 
-        internal static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
+        private static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
 
         /// <summary>
         /// A TextAsset from the text file Resources/path.ext (any extension); a GameObject from the

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Attached to an Animator with Animator.AddBehaviour; the Animator calls these as its states
-    /// are entered, updated each frame and left.
+    /// are entered and left.
     /// </summary>
     public class StateMachineBehaviour : Object
     {
@@ -11,10 +11,6 @@ namespace UnityEngine
         internal Animator animator;
 
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
-        {
-        }
-
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
 

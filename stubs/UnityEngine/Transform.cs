@@ -7,9 +7,7 @@ namespace UnityEngine
 {
     public class Transform : Component, IEnumerable
     {
-        private Vector3 localPositionValue = Vector3.zero;
         private Quaternion localRotationValue = Quaternion.identity;
-        private Vector3 localScaleValue = Vector3.one;
         private Transform parentValue;
 
         internal readonly List<Transform> children = new List<Transform>();
@@ -26,17 +24,9 @@ namespace UnityEngine
         /// <summary>The direct children, in order (a copy, so the loop may move them).</summary>
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-        public Vector3 localPosition
-        {
-            get { return localPositionValue; }
-            set { localPositionValue = value; }
-        }
+        public Vector3 localPosition { get; set; } = Vector3.zero;
 
-        public Vector3 localScale
-        {
-            get { return localScaleValue; }
-            set { localScaleValue = value; }
-        }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 localEulerAngles
         {
@@ -46,8 +36,8 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentValue == null ? localPositionValue : parentValue.TransformPoint(localPositionValue); }
-            set { localPositionValue = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
+            get { return parentValue == null ? localPosition : parentValue.TransformPoint(localPosition); }
+            set { localPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation => parentValue == null ? localRotationValue : parentValue.rotation * localRotationValue;
@@ -59,12 +49,12 @@ namespace UnityEngine
         }
 
         /// <summary>The scale in the world: the local scales multiplied up the hierarchy.</summary>
-        public Vector3 lossyScale => parentValue == null ? localScaleValue : Vector3.Scale(parentValue.lossyScale, localScaleValue);
+        public Vector3 lossyScale => parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale);
 
         /// <summary>A point from this transform's local space to the world.</summary>
         public Vector3 TransformPoint(Vector3 point)
         {
-            Vector3 inParent = localPositionValue + localRotationValue * Vector3.Scale(localScaleValue, point);
+            Vector3 inParent = localPosition + localRotationValue * Vector3.Scale(localScale, point);
             return parentValue == null ? inParent : parentValue.TransformPoint(inParent);
         }
 
@@ -74,8 +64,8 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 point)
         {
             if (parentValue != null) point = parentValue.InverseTransformPoint(point);
-            Vector3 local = Quaternion.Inverse(localRotationValue) * (point - localPositionValue);
-            return new Vector3(Divide(local.x, localScaleValue.x), Divide(local.y, localScaleValue.y), Divide(local.z, localScaleValue.z));
+            Vector3 local = Quaternion.Inverse(localRotationValue) * (point - localPosition);
+            return new Vector3(Divide(local.x, localScale.x), Divide(local.y, localScale.y), Divide(local.z, localScale.z));
         }
 
         /// <summary>A vector from local space to the world (rotated and scaled, not moved).</summary>
@@ -131,7 +121,7 @@ namespace UnityEngine
                     Vector3 parentScale = parent.lossyScale;
                     worldScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
                 }
-                localScaleValue = worldScale;
+                localScale = worldScale;
             }
 
             EngineLoop.ParentChanged(this);
@@ -147,9 +137,9 @@ namespace UnityEngine
         // Copies the local position, rotation and scale of source (Instantiate).
         internal void CopyLocal(Transform source)
         {
-            localPositionValue = source.localPositionValue;
+            localPosition = source.localPosition;
             localRotationValue = source.localRotationValue;
-            localScaleValue = source.localScaleValue;
+            localScale = source.localScale;
         }
 
         // Puts this transform under parent with no message (building a copy or a prefab).

@@ -28,11 +28,7 @@ namespace Priravia.Behaviours.AttackPatterns
 
 		public void ActivatePatternFromPool(int poolIndex, int patternIndex)
 		{
-			ActivatePattern(pools[poolIndex].Patterns[patternIndex]);
-		}
-
-		private void ActivatePattern(T pattern)
-		{
+			T pattern = pools[poolIndex].Patterns[patternIndex];
 			activePatterns.Add(pattern);
 			pattern.PatternEnded += OnPatternEnded;
 			pattern.Activate();

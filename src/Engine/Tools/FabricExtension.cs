@@ -73,8 +73,7 @@ namespace Priravia.Engine.Tools
 
             foreach (string parameter in eventManager.GetGlobalParameterNames())
             {
-                if (parameter.StartsWith(MixParameters.SNAPSHOT_PREFIX) && parameter != active
-                    && eventManager.GetGlobalParameter(parameter) != 0f)
+                if (parameter.StartsWith(MixParameters.SNAPSHOT_PREFIX) && parameter != active)
                 {
                     eventManager.SetGlobalParameter(parameter, 0f, transitionTime);
                 }

@@ -1,7 +1,7 @@
-// Stand-in for the Unity engine: Assert, the engine's assertions (the scripts import the namespace only).
+// Stand-in for the Unity engine: the namespace of its assertions, which the scripts import but do not use.
 namespace UnityEngine.Assertions
 {
-    public static class Assert
+    internal static class Assert
     {
     }
 }

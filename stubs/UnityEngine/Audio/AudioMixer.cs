@@ -8,21 +8,15 @@ namespace UnityEngine.Audio
         private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 
         /// <summary>Sets an exposed parameter; every name is taken as exposed.</summary>
-        public bool SetFloat(string name, float value)
+        public void SetFloat(string name, float value)
         {
             floats[name] = value;
-            return true;
         }
 
-        /// <summary>False when the parameter was never set (or was cleared).</summary>
+        /// <summary>False when the parameter was never set.</summary>
         public bool GetFloat(string name, out float value)
         {
             return floats.TryGetValue(name, out value);
-        }
-
-        public bool ClearFloat(string name)
-        {
-            return floats.Remove(name);
         }
     }
 }

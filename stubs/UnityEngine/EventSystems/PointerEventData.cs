@@ -6,8 +6,7 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left,
-            Right,
-            Middle
+            Right
         }
 
         /// <summary>The mouse button of the event; Left for a touch or a plain move.</summary>

@@ -15,7 +15,7 @@ namespace UnityEngine.SceneManagement
         private static readonly List<string> sceneNames = new List<string>();
 
         // Loads asked for and not done yet; they complete at the start of the next frame.
-        private static readonly List<(string name, AsyncOperation operation)> pendingLoads = new List<(string, AsyncOperation)>();
+        private static readonly List<string> pendingLoads = new List<string>();
 
         private static SceneData active;
 
@@ -30,31 +30,25 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene(active);
 
         /// <summary>Loads the scene at the start of the next frame.</summary>
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            AsyncOperation operation = new AsyncOperation();
-            pendingLoads.Add((sceneName, operation));
-            return operation;
-        }
+        public static void LoadSceneAsync(string sceneName) => pendingLoads.Add(sceneName);
 
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
+        public static void LoadSceneAsync(int sceneBuildIndex)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= sceneNames.Count)
             {
                 Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded.");
-                return null;
+                return;
             }
-            return LoadSceneAsync(sceneNames[sceneBuildIndex]);
+            LoadSceneAsync(sceneNames[sceneBuildIndex]);
         }
 
         internal static void CompletePendingLoads()
         {
             while (pendingLoads.Count > 0)
             {
-                (string name, AsyncOperation operation) = pendingLoads[0];
+                string name = pendingLoads[0];
                 pendingLoads.RemoveAt(0);
                 Load(name);
-                operation.isDone = true;
             }
         }
 
@@ -89,8 +83,6 @@ namespace UnityEngine.SceneManagement
         }
 
         internal static SceneData ActiveScene => active;
-
-        internal static void MoveToDontDestroyOnLoad(GameObject gameObject) => gameObject.SetScene(dontDestroyOnLoad);
 
         internal static void Reset(string firstScene)
         {

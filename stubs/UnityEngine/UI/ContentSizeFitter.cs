@@ -8,16 +8,9 @@ namespace UnityEngine.UI
         public enum FitMode
         {
             Unconstrained,
-            MinSize,
             PreferredSize
         }
 
-        [SerializeField] private FitMode horizontalFitValue = FitMode.Unconstrained;
-
-        public FitMode horizontalFit
-        {
-            get { return horizontalFitValue; }
-            set { horizontalFitValue = value; }
-        }
+        public FitMode horizontalFit { get; set; }
     }
 }

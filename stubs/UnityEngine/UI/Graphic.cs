@@ -7,13 +7,7 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] private Color colorValue = Color.white;
-
-        public Color color
-        {
-            get { return colorValue; }
-            set { colorValue = value; }
-        }
+        public Color color { get; set; } = Color.white;
 
         /// <summary>The object's Transform, which is a RectTransform on a UI object.</summary>
         public RectTransform rectTransform => transform as RectTransform;

@@ -1,22 +1,9 @@
-// Stand-in for the Unity engine: Image, a UI image keeping its sprite and colour (nothing is drawn).
+// Stand-in for the Unity engine: Image, a UI image keeping the sprite shown on it (nothing is drawn).
 namespace UnityEngine.UI
 {
     public class Image : Graphic
     {
-        [SerializeField] private Sprite spriteValue;
-        private Sprite overrideSpriteValue;
-
-        public Sprite sprite
-        {
-            get { return spriteValue; }
-            set { spriteValue = value; }
-        }
-
-        /// <summary>Shown instead of sprite while set; reads back sprite when none is set.</summary>
-        public Sprite overrideSprite
-        {
-            get { return overrideSpriteValue != null ? overrideSpriteValue : spriteValue; }
-            set { overrideSpriteValue = value; }
-        }
+        /// <summary>Shown instead of the image's own sprite while set.</summary>
+        public Sprite overrideSprite { get; set; }
     }
 }

@@ -8,10 +8,7 @@ namespace UnityEngine.UI
         /// <summary>Width of a character as a fraction of the font size, used to estimate the text's width.</summary>
         private const float CHARACTER_WIDTH = 0.5f;
 
-        [SerializeField] private string textValue = string.Empty;
-        [SerializeField] private Font fontValue;
-        [SerializeField] private int fontSizeValue = 14;
-        [SerializeField] private TextAnchor alignmentValue = TextAnchor.UpperLeft;
+        private string textValue = string.Empty;
 
         /// <summary>Never null: setting null keeps an empty string.</summary>
         public string text
@@ -20,23 +17,11 @@ namespace UnityEngine.UI
             set { textValue = value ?? string.Empty; }
         }
 
-        public Font font
-        {
-            get { return fontValue; }
-            set { fontValue = value; }
-        }
+        public Font font { get; set; }
 
-        public int fontSize
-        {
-            get { return fontSizeValue; }
-            set { fontSizeValue = value; }
-        }
+        public int fontSize { get; set; } = 14;
 
-        public TextAnchor alignment
-        {
-            get { return alignmentValue; }
-            set { alignmentValue = value; }
-        }
+        public TextAnchor alignment { get; set; }
 
         /// <summary>
         /// Width the text needs on one line: no font is measured here, so every character of the
@@ -51,7 +36,7 @@ namespace UnityEngine.UI
                 {
                     longest = Math.Max(longest, line.Length);
                 }
-                return longest * fontSizeValue * CHARACTER_WIDTH;
+                return longest * fontSize * CHARACTER_WIDTH;
             }
         }
     }
