@@ -9,7 +9,7 @@
 // Every key is optional. A component type is found by full name (or simple name) in the loaded
 // assemblies; a Transform type (RectTransform) replaces the object's Transform. The components that
 // [RequireComponent] asks for are added when missing. A field (any access level, in the type or a
-// base) takes: a number, string, bool, enum name, array, a struct as an array of its public fields
+// base; or else a settable property, such as a collider's isTrigger or size) takes: a number, string, bool, enum name, array, a struct as an array of its public fields
 // in order (Color [r, g, b, a]), a struct or class as an object of named fields, and an asset
 // (Material, AudioMixer, ...) a name, loaded as Resources.Load does. Instantiate copies, on the
 // game's components, the fields Unity saves (public or [SerializeField]).
@@ -75,9 +75,15 @@ namespace UnityEngine
             foreach (JsonProperty value in values.EnumerateObject())
             {
                 FieldInfo field = null;
-                for (Type type = target.GetType(); field == null && type != null; type = type.BaseType) field = type.GetField(value.Name, Members);
-                if (field == null) throw new InvalidDataException(file + ": " + target.GetType().FullName + " has no field " + value.Name);
-                field.SetValue(target, Convert(value.Value, field.FieldType, file));
+                PropertyInfo property = null;
+                for (Type type = target.GetType(); field == null && property == null && type != null; type = type.BaseType)
+                {
+                    field = type.GetField(value.Name, Members);
+                    property = type.GetProperty(value.Name, Members);
+                }
+                if (field != null) field.SetValue(target, Convert(value.Value, field.FieldType, file));
+                else if (property != null && property.CanWrite) property.SetValue(target, Convert(value.Value, property.PropertyType, file));
+                else throw new InvalidDataException(file + ": " + target.GetType().FullName + " has no field " + value.Name);
             }
         }
 
