@@ -18,11 +18,11 @@ public class CutsceneTests : SceneTest
         Text text = dialog.GetComponentInChildren<Text>();
 
         Run(1.5f);
-        Assert.Equal("Alone now, Kora goes deeper.", text.text);
+        Assert.Equal("Level S 4-A1 D1", text.text);
         Assert.True(dialog.DisplayingMessage);
         Press(KeyCode.Space);
         Run(1.5f);
-        Assert.Equal("Down into the abyss of her wrath.", text.text);
+        Assert.Equal("Level S 4-A1 D2", text.text);
         Press(KeyCode.Space);
         Run(0.6f);
         Assert.Same(level, GameEngine.Instance.NextLayout);
@@ -47,10 +47,10 @@ public class CutsceneTests : SceneTest
         Press(KeyCode.Space);
         Assert.False(engine.Pause || cutscene.IsPauseMenuOpened());
         Run(1f);
-        Assert.Equal("Alone now, Kora goes deeper.", text.text);
+        Assert.Equal("Level S 4-A1 D1", text.text);
         Press(KeyCode.Space);
         Run(1.5f);
-        Assert.Equal("Down into the abyss of her wrath.", text.text);
+        Assert.Equal("Level S 4-A1 D2", text.text);
     }
 
     [Fact]

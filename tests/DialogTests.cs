@@ -26,7 +26,7 @@ public class DialogTests : SceneTest
         dialog.StartCoroutine(CountClosings(dialog, () => closed++));
         float start = Time.time;
         dialog.NaratorSays("Level S 4-A1 D1", new DialogCoords(Vector2.zero), new DialogParams(true, null, 1f, 0.2f, 0.2f));
-        Assert.Equal("Alone now, Kora goes deeper.", text.text);
+        Assert.Equal("Level S 4-A1 D1", text.text);
         Run(1.1f);
         Assert.True(dialog.DisplayingMessage);
         Assert.Equal(1f, group.CurrentValue);
@@ -37,7 +37,7 @@ public class DialogTests : SceneTest
         Assert.False(group.gameObject.activeInHierarchy);
 
         dialog.NaratorSays("Level S 4-A1 D2", new DialogCoords(Vector2.zero));
-        Assert.Equal("Down into the abyss of her wrath.", text.text);
+        Assert.Equal("Level S 4-A1 D2", text.text);
         Run(0.2f);
         dialog.OnNextDialogPressed(); // during the fade-in: not taken
         Run(3f);

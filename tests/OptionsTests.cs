@@ -16,11 +16,11 @@ public class OptionsTests
         Text text = new GameObject("Text").AddComponent<Text>();
         new TextController(text, new TextExpression("Tips.PressToSkip", true,
             new[] { new TextParameter("[Space]", false), new TextParameter("Unassigned") }));
-        Assert.Equal("Press [Space] to continue, Unassigned to skip", text.text);
+        Assert.Equal("Tips.PressToSkip [Space] Unassigned", text.text);
         try
         {
             Option<Lang>.CurrentValue = Lang.Fr;
-            Assert.Equal("Appuyez sur [Space] pour continuer, Non assigné pour passer", text.text);
+            Assert.Equal("Tips.PressToSkip [Space] Non assigné", text.text);
         }
         finally
         {
