@@ -1,10 +1,12 @@
 using System.Linq;
 using System.Text.RegularExpressions;
 using Priravia.Engine.Core;
+using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Menus: entering a story's level selection, and what it offers.
+// Menus: entering a story's level selection, and what it offers; the bonus menu.
 public class MenuTests
 {
     [Fact]
@@ -38,5 +40,19 @@ public class MenuTests
         // Co-op players first choose their controls.
         engine.GoToLevelSelection(true, false);
         Assert.Same(engine.layoutCoopControlsSelection, engine.NextLayout);
+    }
+
+    [Fact]
+    public void BonusButtonOfTheMainMenuOpensTheBonusAndBackLeavesIt()
+    {
+        GameBoot.Boot();
+        GameEngine engine = GameEngine.Instance;
+        // The main menu scene's button.
+        EventSystem.SendPointerDown(new GameObject("Bonus").AddComponent<Priravia.UI.ButtonBonus>().gameObject);
+        GameBoot.RunUntil("Bonus", 3f);
+        Assert.Same(engine.layoutBonus, engine.CurrentLayout);
+        Input.PressKey(KeyCode.Escape);
+        GameBoot.RunUntil("MainMenu", 3f);
+        Assert.Same(engine.layoutMainMenu, engine.CurrentLayout);
     }
 }

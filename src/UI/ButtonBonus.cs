@@ -1,4 +1,5 @@
-using UnityEngine;
+using Priravia.Engine.Core;
+using Priravia.Engine.Tools;
 
 namespace Priravia.UI
 {
@@ -6,8 +7,8 @@ namespace Priravia.UI
     {
         protected sealed override void Do1_OnClick(bool alreadySelected)
         {
-            // Only logs; has no game effect.
-            Debug.Log("Bonus button clicked.");
+            // Switches straight to the bonus layout.
+            Singleton<GameEngine>.Instance.GoToLayout(Singleton<GameEngine>.Instance.layoutBonus);
         }
     }
 }
