@@ -8,7 +8,7 @@ using Priravia.Engine.Tools;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The laser fight of the last part of the third boss.</summary>
+/// <summary>The laser fight of the last part of the third boss, and its shock waves.</summary>
 public class Boss3bTests : SceneTest
 {
     private static readonly Type PS = typeof(ParticleSystem), Opacity = typeof(SpriteOpacityFade), Size = typeof(SizeFade);
@@ -60,6 +60,20 @@ public class Boss3bTests : SceneTest
         Run(0.2f, () => manager.LaserFightProgress == 0f);
         Run(Step);
         Assert.True(bouLaser.IsFading());
+    }
+
+    [Fact]
+    public void ShockWaveIsOnItsActiveLayerUntilItHasFaded()
+    {
+        Boot();
+        GameObject wave = Create("ShockWave", null, null, Wave);
+        wave.layer = (int)Layer.Enemies;
+        Set(wave.GetComponent<ShockWave>(), "activeLayer", Layer.PlayerTriggers);
+        Wake(wave);
+        wave.GetComponent<ShockWave>().Activate(1f);
+        Assert.Equal((int)Layer.PlayerTriggers, wave.layer);
+        Run(1.1f);
+        Assert.Equal((int)Layer.Enemies, wave.layer);
     }
 
     /// <summary>The boss with its parts (and each laser's), woken.</summary>

@@ -27,6 +27,7 @@ namespace Priravia.Behaviours.Main
             sizeFade = GetComponent<SizeFade>();
 
             opacityFade = GetComponent<SpriteOpacityFade>();
+            opacityFade.FadeOutComplete += OnOpacityFadeOutComplete;
             // The layer set in the scene is kept as the resting layer to return to after a wave.
             inactiveLayer = (Layer)gameObject.layer;
 
