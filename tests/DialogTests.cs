@@ -142,6 +142,26 @@ public class DialogTests : SceneTest
         Assert.Equal(0.5f, rect.pivot.x);
     }
 
+    [Fact]
+    public void InGameLineOfASoloLevelIsAdvancedByTheJumpKey()
+    {
+        // Bou stands in the scene: no player is placed, so none spawns its own.
+        Level level = EnterLevel(() =>
+        {
+            Create("Bou", null, null, typeof(SpriteRenderer), typeof(Animator), typeof(MoveTo), typeof(HorizontalVariation), typeof(VerticalVariation), typeof(SpriteOpacityFade), typeof(Bou));
+            Create("BouPosition", null, null, typeof(Priravia.Behaviours.Simple.BouPosition));
+            Create("DialogPosition", null, null, typeof(Priravia.Behaviours.Simple.DialogPosition));
+        }, "B", world: 2);
+        DialogText dialog = DialogText.Instance;
+        Run(3f);
+        Assert.True(dialog.DisplayingMessage && dialog.CrystalActive);
+        Input.PressKey(KeyCode.Space);
+        Run(1f);
+        Assert.False(dialog.DisplayingMessage);
+        Run(1.5f);
+        Assert.True(level.InGameDialogComplete);
+    }
+
     private static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 1e-4f, expected + " != " + actual);
 
     private static IEnumerator<object> CountClosings(DialogText dialog, System.Action closed)

@@ -193,7 +193,8 @@ namespace Priravia.Engine.Core
             {
                 base.JumpPressed(playerIndex);
             }
-            else if (LevelState == LevelState.LayoutStart || Singleton<GameEngine>.Instance.InGameCutscene)
+            else if (LevelState == LevelState.LayoutStart || Singleton<GameEngine>.Instance.InGameCutscene
+                || DialogText.Instance.DisplayingMessage && DialogText.Instance.CrystalActive)
             {
                 DialogText.Instance.OnNextDialogPressed();
             }
