@@ -33,10 +33,10 @@ namespace Priravia.Layouts.Levels
 			bou.MoveToward(BouPosition.SafeGet(1));
 			yield return new WaitWhile(bou.IsMoving);
 
-			// The line plays a talk sound and takes 2.5 s to disappear.
+			// The line plays a talk sound and leaves by itself after 2.5 s.
 			dialog.BouSays("Level M 2-A1 D1",
 				DialogPosition.SafeGet(0),
-				new BouDialogParams(sound: "Sfx/Cutscene/BouTalk", fadeOutTime: 2.5f));
+				new BouDialogParams(sound: "Sfx/Cutscene/BouTalk", waitTime: 2.5f));
 			yield return dialog.WaitUntilNextDialog();
 
 			// Bou leaves only after the line has moved on, and is destroyed once it is back at the

@@ -32,16 +32,16 @@ namespace Priravia.Layouts.Levels
 			bou.MoveToward(BouPosition.SafeGet(1));
 			yield return new WaitWhile(bou.IsMoving);
 
-			// Both lines play a talk sound and take 2.5 s to disappear.
+			// Both lines play a talk sound and leave by themselves after 2.5 s.
 			dialog.BouSays("Level M 3-A1 D1",
 				DialogPosition.SafeGet(0),
-				new BouDialogParams(sound: "Sfx/Cutscene/BouTalk", fadeOutTime: 2.5f));
+				new BouDialogParams(sound: "Sfx/Cutscene/BouTalk", waitTime: 2.5f));
 			yield return dialog.WaitUntilNextDialog();
 
 			// This line appears only after the first one has moved on, at the same position.
 			dialog.BouSays("Level M 3-A1 D2",
 				DialogPosition.SafeGet(0),
-				new BouDialogParams(sound: "Sfx/Cutscene/BouTalk", fadeOutTime: 2.5f));
+				new BouDialogParams(sound: "Sfx/Cutscene/BouTalk", waitTime: 2.5f));
 			yield return dialog.WaitUntilNextDialog();
 
 			// Bou leaves only after the last line, and is destroyed once it is back at the start
