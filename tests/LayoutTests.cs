@@ -1,11 +1,12 @@
 using Fabric;
 using Priravia.Behaviours.Simple;
 using Priravia.Engine.Core;
+using Priravia.Engine.Save;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The layout cycle: go to a layout (fade, scene swap, init), restart it, pause.
+// The layout cycle: go to a layout (fade, scene swap, init), restart it, pause (also on losing the focus).
 public class LayoutTests
 {
     [Fact]
@@ -63,6 +64,34 @@ public class LayoutTests
         engine.TogglePause();
         EngineLoop.Run(1f, GameBoot.Step);
         Assert.Equal(pause + 1f, engine.PauseTime, 1);
+    }
+
+    [Fact]
+    public void LosingTheFocusInALevelPausesItAndMutesTheSoundWhenTheOptionSaysSo()
+    {
+        GameBoot.Boot();
+        GameEngine engine = GameEngine.Instance;
+        Level level = engine.GetStory(false)[4]["B1"];
+        engine.GoToLayout(level);
+        GameBoot.RunUntil(level.LayoutName, 5f);
+        OptionsData.Settings.MuteInBackground.Value = false;
+        EngineLoop.SetFocus(false);
+        Assert.True(engine.Pause);
+        Assert.Equal(0f, MasterDecibels());
+        EngineLoop.SetFocus(true);
+        OptionsData.Settings.MuteInBackground.Value = true;
+        EngineLoop.SetFocus(false);
+        // Already paused, the level stays paused.
+        Assert.True(engine.Pause);
+        Assert.Equal(-80f, MasterDecibels());
+        EngineLoop.SetFocus(true);
+        Assert.Equal(0f, MasterDecibels());
+    }
+
+    private static float MasterDecibels()
+    {
+        CommonResources.MasterMixer.GetFloat("MasterVolume", out float decibels);
+        return decibels;
     }
 
     [Fact]

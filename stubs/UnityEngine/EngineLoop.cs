@@ -27,6 +27,7 @@ namespace UnityEngine
         private static int fixedSteps;
         private static bool beforeEndOfFrame;
         private static bool quitRequested;
+        private static bool focused = true;
 
         /// <summary>Raised each frame before Update (the input stand-ins read their state here).
         /// Reset keeps its subscribers.</summary>
@@ -119,8 +120,18 @@ namespace UnityEngine
             fixedSteps = 0;
             beforeEndOfFrame = false;
             quitRequested = false;
+            focused = true;
             HasQuit = false;
             Resetting?.Invoke();
+        }
+
+        /// <summary>The window gains (true) or loses (false) the focus: on a change, OnApplicationFocus
+        /// is sent to the active objects, as the engine does. The focus is back after Reset.</summary>
+        public static void SetFocus(bool focus)
+        {
+            if (focus == focused) return;
+            focused = focus;
+            Broadcast("OnApplicationFocus", false, focus);
         }
 
         internal static void RequestQuit()
@@ -181,7 +192,7 @@ namespace UnityEngine
 
         // Sends a message to every enabled component of the active objects (that has had Start,
         // for the update messages).
-        private static void Broadcast(string name, bool startedOnly = true)
+        private static void Broadcast(string name, bool startedOnly = true, params object[] arguments)
         {
             foreach (GameObject gameObject in Objects.ToArray())
             {
@@ -190,7 +201,7 @@ namespace UnityEngine
                     if (component.destroyed || !component.awoken || (startedOnly && !component.started)) continue;
                     if (component is Behaviour behaviour && !behaviour.enabled) continue;
                     if (!gameObject.activeInHierarchy) break;
-                    Call(component, name);
+                    Call(component, name, arguments);
                 }
             }
         }
