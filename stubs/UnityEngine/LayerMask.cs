@@ -37,7 +37,7 @@ namespace UnityEngine
             return mask;
         }
 
-        private static int NameToLayer(string layerName)
+        internal static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
             return Array.IndexOf(layerNames, layerName);

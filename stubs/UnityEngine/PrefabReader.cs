@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: builds a prefab (a template GameObject) from a plain JSON file.
 //
 // {
-//   "name": "Root", "tag": "Untagged",
+//   "name": "Root", "tag": "Untagged", "layer": "LayerName",
 //   "components": [ { "type": "Namespace.TypeName", "fields": { "fieldName": value, ... } } ],
 //   "children": [ { ...same shape... } ]
 // }
@@ -11,8 +11,10 @@
 // [RequireComponent] asks for are added when missing. A field (any access level, in the type or a
 // base; or else a settable property, such as a collider's isTrigger or size) takes: a number, string, bool, enum name, array, a struct as an array of its public fields
 // in order (Color [r, g, b, a]), a struct or class as an object of named fields, and an asset
-// (Material, AudioMixer, ...) a name, loaded as Resources.Load does. Instantiate copies, on the
-// game's components, the fields Unity saves (public or [SerializeField]).
+// (Material, AudioMixer, ...) a name, loaded as Resources.Load does. An Animator's entry may also
+// list its state behaviours, "behaviours": [ { "type": ..., "state": "StateName", "fields": { ... } } ],
+// and the triggers that lead to a state of another name, "transitions": { "Trigger": "StateName" }.
+// Instantiate copies, on the game's components, the fields Unity saves (public or [SerializeField]).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -43,6 +45,7 @@ namespace UnityEngine
         {
             GameObject gameObject = new GameObject(element.TryGetProperty("name", out JsonElement name) ? name.GetString() : "GameObject", true);
             if (element.TryGetProperty("tag", out JsonElement tag)) gameObject.tag = tag.GetString();
+            if (element.TryGetProperty("layer", out JsonElement layer)) gameObject.layer = LayerMask.NameToLayer(layer.GetString());
             if (parent != null) gameObject.transform.AttachTo(parent);
 
             List<Component> listed = new List<Component>();
@@ -59,6 +62,7 @@ namespace UnityEngine
                     Component component = gameObject.AttachNew(type);
                     listed.Add(component);
                     if (entry.TryGetProperty("fields", out JsonElement fields)) SetFields(component, fields, file);
+                    if (component is Animator animator) SetStates(animator, entry, file);
                 }
             }
             foreach (Component component in listed) gameObject.AddRequiredComponents(component.GetType());
@@ -68,6 +72,23 @@ namespace UnityEngine
                 foreach (JsonElement child in children.EnumerateArray()) Build(child, gameObject.transform, file);
             }
             return gameObject;
+        }
+
+        private static void SetStates(Animator animator, JsonElement entry, string file)
+        {
+            if (entry.TryGetProperty("behaviours", out JsonElement behaviours))
+            {
+                foreach (JsonElement item in behaviours.EnumerateArray())
+                {
+                    StateMachineBehaviour behaviour = (StateMachineBehaviour)Activator.CreateInstance(FindType(item.GetProperty("type").GetString()));
+                    if (item.TryGetProperty("fields", out JsonElement fields)) SetFields(behaviour, fields, file);
+                    animator.AddBehaviour(behaviour, item.TryGetProperty("state", out JsonElement state) ? state.GetString() : null);
+                }
+            }
+            if (entry.TryGetProperty("transitions", out JsonElement transitions))
+            {
+                foreach (JsonProperty transition in transitions.EnumerateObject()) animator.AddTransition(transition.Name, transition.Value.GetString());
+            }
         }
 
         private static void SetFields(object target, JsonElement values, string file)
