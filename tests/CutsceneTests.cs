@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>A cutscene layout reached as the level menu reaches it, after a boot (whose scenes hold
-/// only the camera, the one scene object its script looks up).</summary>
+/// only the camera, the one scene object its script looks up); a level's opening.</summary>
 public class CutsceneTests : SceneTest
 {
     [Fact]
@@ -63,6 +63,26 @@ public class CutsceneTests : SceneTest
         Assert.True(Posted("Sfx/Menu/Skip"));
         Run(1.5f);
         Assert.Same(level, GameEngine.Instance.CurrentLayout);
+    }
+
+    [Fact]
+    public void FirstLevelOpensWithKoraWakingUpUntilBouFlashesHerIntoThePlayer()
+    {
+        Player player = null;
+        Level level = EnterLevel(() => player = CreatePlayer(0, Vector2.zero), "1-A1");
+        Kora kora = Kora.Instance;
+        // Kora lies in the hidden player's place and sits up at the first line.
+        Assert.True(kora.IsLayingDown() && !player.gameObject.activeInHierarchy);
+        Press(KeyCode.Space);
+        Run(3f);
+        Assert.True(kora.IsSitting());
+        for (int i = 0; i < 12 && level.LevelState == LevelState.LayoutStart; i++)
+        {
+            Press(KeyCode.Space);
+            Run(3f);
+        }
+        Assert.Equal(LevelState.CutsceneComplete, level.LevelState);
+        Assert.True(Posted("Sfx/Cutscene/BouPower") && kora == null && player.gameObject.activeInHierarchy);
     }
 
     private static Level EnterCutscene()

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Main;
-using Priravia.Behaviours.Move;
-using Priravia.Behaviours.Variation;
 using Priravia.Engine.Core;
 using Priravia.Engine.Dialogs;
 using Priravia.Engine.Options;
@@ -116,9 +114,8 @@ public class DialogTests : SceneTest
         DialogText dialog = Layout.CreateDialogText();
         RectTransform rect = dialog.GetComponentInChildren<Text>().GetComponent<RectTransform>();
         Vector3 cam = Priravia.Behaviours.Simple.MainCamera.Instance.transform.position;
-        GameObject bou = Create("Bou", null, null, typeof(SpriteRenderer), typeof(Animator), typeof(MoveTo), typeof(HorizontalVariation), typeof(VerticalVariation), typeof(SpriteOpacityFade), typeof(Bou));
-        bou.transform.position = cam + new Vector3(5f, 0f, 0f);
-        bou.SetActive(true); // no frame: his variations have not moved him yet
+        GameObject bou = Layout.CreateGameObject(GameEngine.BOU_PREFAB);
+        bou.transform.position = cam + new Vector3(5f, 0f, 0f); // no frame: his variations have not moved him yet
 
         dialog.BouSaysAuto("Help!");
         Near(cam + new Vector3(5.625f, 2.5f, 0f), dialog.transform.position);

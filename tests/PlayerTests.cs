@@ -8,17 +8,20 @@ using Xunit;
 public class PlayerTests : SceneTest
 {
     [Fact]
-    public void JumpKeyStartsThePlayerWhoRunsAndJumpsFromTheGround()
+    public void JumpKeyStartsThePlayerWhoRunsAndJumpsFromTheGroundWithBouFollowing()
     {
         Player kora = null;
         Level level = EnterLevel(() =>
         {
             kora = CreatePlayer(0, Vector2.zero);
             CreateGround(new Vector2(0f, -2f), new Vector2(40f, 2f));
-        });
+        }, "1-A2");
         Run(0.5f);
         Assert.Equal(PlayerState.Init, kora.State);
         Assert.Equal(0f, kora.transform.position.x, 3);
+        // In worlds 1 to 3 the player brings Bou, who comes to him from above.
+        Bou bou = Bou.Instance;
+        Assert.True(bou.transform.position.magnitude < 0.01f);
 
         Input.PressKey(KeyCode.Space);
         Run(0.1f);
@@ -30,6 +33,7 @@ public class PlayerTests : SceneTest
         Run(0.2f);
         Assert.Equal(1, kora.JumpCount);
         Assert.True(kora.transform.position.y > 1f);
+        Assert.True(bou.IsMoving() && bou.transform.position.x > 0.4f);
     }
 
     [Fact]
@@ -171,7 +175,7 @@ public class PlayerTests : SceneTest
             kora = CreatePlayer(0, Vector2.zero);
             lora = CreatePlayer(1, Vector2.zero);
             portal = CreatePortal(new Vector2(5f, -5f));
-        }, "A2", true);
+        }, "1-A2", true);
         Assert.Equal((int)Layer.Player2, lora.gameObject.layer);
         level.JumpPressed(0);
         Run(0.6f);
