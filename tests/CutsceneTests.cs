@@ -44,6 +44,8 @@ public class CutsceneTests : SceneTest
 
         Press(KeyCode.Escape);
         Assert.True(engine.Pause && cutscene.IsPauseMenuOpened());
+        // The cutscene sounds pause with the game.
+        Assert.True(Posted("Sfx/Cutscene", Fabric.EventAction.PauseSound));
         Press(KeyCode.Space);
         Assert.False(engine.Pause || cutscene.IsPauseMenuOpened());
         Run(1f);

@@ -1,3 +1,4 @@
+using Priravia.Behaviours.Main;
 using Priravia.Engine.Core;
 using Priravia.Engine.Tools;
 using UnityEngine;
@@ -11,6 +12,8 @@ public class SpeedrunTests : SceneTest
     {
         Level level = EnterLevel(null);
         level.LevelStarted();
+        // The speedrun time shows only with its option, off by default.
+        Assert.False(Child(Object.FindObjectsOfType<TimerPanel>()[0].gameObject, "SpeedrunText").activeInHierarchy);
         float start = SpeedrunManager.Instance.TotalTime;
         Run(1f);
         Input.PressKey(KeyCode.Escape);
