@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Main;
-using Priravia.Behaviours.Move;
-using Priravia.Behaviours.Variation;
 using Priravia.Engine.Core;
 using Priravia.Engine.Dialogs;
 using Priravia.Engine.Options;
@@ -116,9 +114,8 @@ public class DialogTests : SceneTest
         DialogText dialog = Layout.CreateDialogText();
         RectTransform rect = dialog.GetComponentInChildren<Text>().GetComponent<RectTransform>();
         Vector3 cam = Priravia.Behaviours.Simple.MainCamera.Instance.transform.position;
-        GameObject bou = Create("Bou", null, null, typeof(SpriteRenderer), typeof(Animator), typeof(MoveTo), typeof(HorizontalVariation), typeof(VerticalVariation), typeof(SpriteOpacityFade), typeof(Bou));
-        bou.transform.position = cam + new Vector3(5f, 0f, 0f);
-        bou.SetActive(true); // no frame: his variations have not moved him yet
+        GameObject bou = Layout.CreateGameObject(GameEngine.BOU_PREFAB);
+        bou.transform.position = cam + new Vector3(5f, 0f, 0f); // no frame: his variations have not moved him yet
 
         dialog.BouSaysAuto("Help!");
         Near(cam + new Vector3(5.625f, 2.5f, 0f), dialog.transform.position);
@@ -143,22 +140,38 @@ public class DialogTests : SceneTest
     }
 
     [Fact]
-    public void InGameLineOfASoloLevelIsAdvancedByTheJumpKey()
+    public void InGameLineOfASoloLevelIsAdvancedByTheJumpKeyThenBouFollowsThePlayer()
     {
-        // Bou stands in the scene: no player is placed, so none spawns its own.
+        Player kora = null;
         Level level = EnterLevel(() =>
         {
-            Create("Bou", null, null, typeof(SpriteRenderer), typeof(Animator), typeof(MoveTo), typeof(HorizontalVariation), typeof(VerticalVariation), typeof(SpriteOpacityFade), typeof(Bou));
-            Create("BouPosition", null, null, typeof(Priravia.Behaviours.Simple.BouPosition));
+            kora = CreatePlayer(0, Vector2.zero);
+            Create("BouPosition", null, null, typeof(Priravia.Behaviours.Simple.BouPosition)).transform.position = new Vector3(8f, 4f, 0f);
             Create("DialogPosition", null, null, typeof(Priravia.Behaviours.Simple.DialogPosition));
-        }, "B", world: 2);
+        }, "2-B");
         DialogText dialog = DialogText.Instance;
         Run(3f);
         Assert.True(dialog.DisplayingMessage && dialog.CrystalActive);
+        Assert.True(Bou.Instance.transform.position.x > 7f);
         Input.PressKey(KeyCode.Space);
         Run(1f);
         Assert.False(dialog.DisplayingMessage);
-        Run(1.5f);
+        Assert.Equal(PlayerState.Init, kora.State);
+        Run(3f);
+        Assert.True(level.InGameDialogComplete);
+        Assert.True((Bou.Instance.transform.position - kora.transform.position).magnitude < 1f);
+    }
+
+    [Fact]
+    public void InGameLineOfACoopLevelLeavesByItself()
+    {
+        Level level = EnterLevel(null, "1-A3", coop: true);
+        DialogText dialog = DialogText.Instance;
+        Run(5f, () => dialog.DisplayingMessage);
+        Assert.False(dialog.CrystalActive);
+        Run(3.5f);
+        Assert.False(dialog.DisplayingMessage);
+        Run(5f, () => level.InGameDialogComplete);
         Assert.True(level.InGameDialogComplete);
     }
 
