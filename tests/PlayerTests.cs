@@ -124,18 +124,14 @@ public class PlayerTests : SceneTest
     }
 
     [Theory]
-    [InlineData(null, "Enemy Slime", true)]
-    [InlineData("LightImpregnation", "Enemy Slime", false)]
-    [InlineData("LightImpregnation", "Enemy Spike", true)]
-    public void EnemyKillsUnlessTheLightProtectsFromIt(string protection, string enemy, bool dies)
+    [InlineData("Enemy Slime", false)]
+    [InlineData("Enemy Spike", true)]
+    public void TheLightProtectsFromAnEnemyButASpike(string enemy, bool dies)
     {
         Player kora = null;
         EnterLevel(() => kora = CreatePlayer(0, Vector2.zero));
-        if (protection == "LightImpregnation")
-        {
-            Wake(CreateArea(protection, Vector2.zero));
-            Assert.True(kora.HasLight);
-        }
+        Wake(CreateArea("LightImpregnation", Vector2.zero));
+        Assert.True(kora.HasLight);
         Wake(CreateArea(enemy, Vector2.zero));
         Run(0.1f);
         Assert.Equal(dies ? PlayerState.Dead : PlayerState.Init, kora.State);

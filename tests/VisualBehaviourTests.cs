@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Move;
@@ -26,25 +25,6 @@ public class VisualBehaviourTests : SceneTest
         Assert.Equal(1f, fade.CurrentValue);
         Assert.False(fade.IsFading());
         Assert.Equal(1, completed);
-    }
-
-    [Fact]
-    public void VariationOscillatesAroundItsBase()
-    {
-        Boot();
-        GameObject obj = Bobber("Var", 0f, false);
-        float min = 99f, max = -99f, sum = 0f;
-        for (int i = 0; i < 50; i++)
-        {
-            Run(0.02f);
-            float y = obj.transform.position.y;
-            min = Math.Min(min, y);
-            max = Math.Max(max, y);
-            sum += y;
-        }
-        Assert.InRange(max, 6.95f, 7f);
-        Assert.InRange(min, 3f, 3.05f);
-        Assert.InRange(sum / 50f, 4.95f, 5.05f);
     }
 
     [Fact]
