@@ -5,15 +5,18 @@ using Steamworks;
 using UnityEngine;
 using Xunit;
 
-// Achievements: the one that comes with all the others, through the Steam platform.
+// Achievements through the Steam platform: those the account holds, and the one that comes with all the others.
 public class AchievementTests
 {
     [Fact]
     public void PerfectionistComesWithTheLastOfTheOthers()
     {
         EngineLoop.Reset();
+        // One the account holds from an earlier run is found unlocked once the stats are pulled.
+        SteamUserStats.SetAchievement(Achievement.Jump100.Name);
         Platform.Init<SteamPlatform>();
         EngineLoop.Run(0.1f, 0.02f);
+        Assert.True(Achievement.Jump100.Unlocked);
 
         // Perfectionist comes with the last of all the others, the generated ones included.
         List<Achievement> others = new List<Achievement>();

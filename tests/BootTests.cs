@@ -10,10 +10,9 @@ public class BootTests
     [Fact]
     public void BootEndsOnTheMainMenuWithTheSaveFilesWritten()
     {
-        string log = GameBoot.Boot();
+        GameBoot.Boot();
 
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
-        Assert.DoesNotContain("Exception: ", log);
         string saves = SingletonBehaviour<Platform>.Instance.SaveDirectoryPath();
         Assert.StartsWith(GameBoot.Folder, saves);
         Assert.True(File.Exists(Path.Combine(saves, "Options.dat")));

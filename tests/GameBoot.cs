@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Simple;
 using Priravia.Behaviours.Variation;
@@ -28,36 +29,43 @@ public static class GameBoot
     public static string Folder { get; private set; }
 
     /// <summary>Boots into a fresh folder and runs until the layout is shown. Returns what the run
-    /// printed.</summary>
+    /// printed, where an exception logged (one the frame loop swallowed too) fails the boot.</summary>
     public static string Boot(string layoutName = "MainMenu")
     {
         Folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Folder);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Folder);
         Environment.SetEnvironmentVariable("GAME_INSTALL_DIR", Folder);
-        return Printed(() =>
+        return Checked(Printed(() =>
         {
             ForgetGameStatics();
             EngineLoop.Reset("Loading");
             SceneManager.sceneLoaded += CreateSceneObjects;
             new GameObject("GameEngineLoader").AddComponent<GameEngineLoader>();
             RunUntil(layoutName);
-        });
+        }));
     }
 
     /// <summary>A new run of the program on the same machine: the last run's save files are found by
-    /// the next start, whose game statics are as a fresh process has them.</summary>
-    public static void Reboot()
+    /// the next start, whose game statics are as a fresh process has them. Returns what both boots
+    /// printed, where exceptions logged beyond those the game is expected to log fail the reboot.</summary>
+    public static string Reboot(int exceptions = 0)
     {
         string saves = SingletonBehaviour<Platform>.Instance.SaveDirectoryPath();
         Option<Lang>.CurrentValue = Lang.En;
         // Stage 2 (options, saves) runs once the first layout is left: the files are there by then.
-        Boot("Loading");
+        string log = Boot("Loading");
         string target = SingletonBehaviour<Platform>.Instance.SaveDirectoryPath();
         Directory.CreateDirectory(target);
         foreach (string file in Directory.GetFiles(saves))
             File.Copy(file, Path.Combine(target, Path.GetFileName(file)));
-        Printed(() => RunUntil("MainMenu"));
+        return log + Checked(Printed(() => RunUntil("MainMenu")), exceptions);
+    }
+
+    private static string Checked(string log, int exceptions = 0)
+    {
+        Xunit.Assert.Equal(exceptions, Regex.Matches(log, "^Exception:", RegexOptions.Multiline).Count);
+        return log;
     }
 
     /// <summary>Runs frames until the layout's scene is active and faded in, or maxSeconds have passed.</summary>
@@ -99,9 +107,12 @@ public static class GameBoot
     }
 
     // As in a fresh run: stage 2 makes the game's manual singletons (options, progress, controls,
-    // speedrun) anew, and its registries of objects by key (camera targets, ...) start empty.
+    // speedrun) anew, its registries of objects by key (camera targets, ...) start empty, and its
+    // achievements locked until the platform finds them unlocked (the engine's Reset makes Steam's anew).
     private static void ForgetGameStatics()
     {
+        foreach (Achievement achievement in ((IDictionary)typeof(Achievement).GetField("achievements", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Values)
+            typeof(Achievement).GetProperty("Unlocked").SetValue(achievement, false);
         foreach (Type type in typeof(GameEngine).Assembly.GetTypes())
         {
             for (Type b = type.BaseType; b != null; b = b.BaseType)

@@ -37,7 +37,8 @@ public class OptionsBootTests : IDisposable
         GameBoot.Boot();
         File.WriteAllText(OptionsFile(), "damaged");
 
-        GameBoot.Reboot();
+        // The game logs what it could not read, and goes on.
+        Assert.Contains("Exception: System.Runtime.Serialization.SerializationException", GameBoot.Reboot(1));
         Assert.Equal(100, OptionsData.Settings.MusicVolume.Volume);
         Assert.NotEqual("damaged", File.ReadAllText(OptionsFile()));
     }

@@ -7,15 +7,11 @@ using Xunit;
 // Achievements through the platform a desktop build starts (Steam), from the game's own unlock.
 public class PlatformTests
 {
-    // Achievements live for the whole process here: locked again, as a new run starts them.
-    private static void Relock(Achievement achievement) => typeof(Achievement).GetProperty("Unlocked").SetValue(achievement, false);
-
     [Fact]
-    public void AchievementGoesToSteamOnceAndIsFoundUnlockedOnTheNextRun()
+    public void AchievementGoesToSteamOnce()
     {
         GameBoot.Boot();
         GameEngine engine = GameEngine.Instance;
-        Relock(Achievement.NightmareBegins);
         // Hard mode is open (the story was finished in normal): entering it unlocks the achievement.
         engine.GetStory(false).FirstLevel().GetSaveData(true).unlocked = true;
         string log = GameBoot.Printed(() =>
@@ -25,9 +21,5 @@ public class PlatformTests
         });
         Assert.Single(Regex.Matches(log, "Achievement Unlocked: NightmareBegins"));
         Assert.True(SteamUserStats.GetAchievement("NightmareBegins", out bool stored) && stored);
-
-        Relock(Achievement.NightmareBegins);
-        GameBoot.Reboot();
-        Assert.True(Achievement.NightmareBegins.Unlocked);
     }
 }

@@ -1,10 +1,12 @@
 // Stand-in for Steamworks.NET: the user's achievements, kept in memory.
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Steamworks
 {
     /// <summary>
-    /// Achievements live in memory for the life of the process. Request and store answer through
+    /// Achievements live in memory for the life of the process (the engine's Reset forgets them, as
+    /// a new process starts without them). Request and store answer through
     /// callbacks queued for SteamAPI.RunCallbacks, always with k_EResultOK for the running app.
     /// </summary>
     public static class SteamUserStats
@@ -15,6 +17,12 @@ namespace Steamworks
         /// Achievements set since the last StoreStats.
         /// </summary>
         private static readonly List<string> pending = new List<string>();
+
+        static SteamUserStats()
+        {
+            EngineLoop.Resetting += unlocked.Clear;
+            EngineLoop.Resetting += pending.Clear;
+        }
 
         /// <summary>
         /// Queues a UserStatsReceived_t.
