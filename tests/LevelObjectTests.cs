@@ -136,17 +136,22 @@ public class LevelObjectTests : SceneTest
     [Fact]
     public void RunicRockRevealsHiddenBlocksUntilNineSecondsAfterThePlayerLeaves()
     {
-        Boot();
-        GameObject rock = Create("Rock", null, null, typeof(BoxCollider2D), typeof(Animator), typeof(RunicRock));
-        rock.GetComponent<BoxCollider2D>().isTrigger = true;
-        SpriteOpacityFade rockLight = Create("Light", rock, "LightChild", typeof(SpriteOpacityFade)).GetComponent<SpriteOpacityFade>();
-        GameObject block = Create("Block", null, null, typeof(HiddenBlock));
-        block.transform.localScale = new Vector3(10f, 4f, 1f);
-        SpriteRenderer blockLight = Create("Light", block, "LightChild", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-        GameObject kora = CreateCollider("Kora", new Vector2(10f, 0f));
-        Wake(rock, block, kora);
+        SpriteOpacityFade rockLight = null;
+        SpriteRenderer blockLight = null;
+        GameObject kora = null;
+        EnterLevel(() =>
+        {
+            GameObject rock = Create("Rock", null, null, typeof(BoxCollider2D), typeof(Animator), typeof(RunicRock));
+            rock.GetComponent<BoxCollider2D>().isTrigger = true;
+            rockLight = Create("Light", rock, "LightChild", typeof(SpriteOpacityFade)).GetComponent<SpriteOpacityFade>();
+            GameObject block = Create("Block", null, null, typeof(HiddenBlock));
+            block.transform.localScale = new Vector3(10f, 4f, 1f);
+            blockLight = Create("Light", block, "LightChild", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            kora = CreateCollider("Kora", new Vector2(10f, 0f));
+        });
+        // The level's init hides the blocks.
         MaterialOpacityFade blocks = HiddenBlocksFader.Instance.GetComponent<MaterialOpacityFade>();
-        HiddenBlocksFader.Instance.ResetToMin();
+        Assert.Equal(0f, blocks.CurrentValue);
         Assert.Equal(1.3f, blockLight.size.x, 3);
         Assert.Equal(0.7f, blockLight.size.y, 3);
 

@@ -169,13 +169,14 @@ public class PlayerTests : SceneTest
             portal = CreatePortal(new Vector2(5f, -5f));
         }, "A2", true);
         Assert.Equal((int)Layer.Player2, lora.gameObject.layer);
-        level.JumpPressed(0);
+        // Both on the keyboard, as co-op starts: Kora jumps on Space, Lora on Return.
+        Input.PressKey(KeyCode.Space);
         Run(0.6f);
         Assert.Equal(PlayerState.OnPortal, kora.State);
         Assert.Equal(LevelState.LevelStarted, level.LevelState);
         Assert.Equal(PlayerState.Init, lora.State);
 
-        level.JumpPressed(1);
+        Input.PressKey(KeyCode.Return);
         Run(0.6f);
         Assert.Equal(LevelState.PortalReached, level.LevelState);
         Assert.Equal(PlayerState.EnteringPortal, kora.State);

@@ -1,3 +1,5 @@
+using Priravia.Behaviours.Main;
+using Priravia.Behaviours.Move;
 using Priravia.Engine.Core;
 using Priravia.Engine.Save;
 using UnityEngine;
@@ -36,13 +38,20 @@ public class ProgressTests : SceneTest
     [Fact]
     public void FinishingTheStoryInNormalOpensItsHardMode()
     {
-        GameBoot.Boot();
-        Story coop = GameEngine.Instance.GetStory(true);
-        Level last = coop[4]["D"];
-        // Its scene (lava, players) is not written: the level is put where the player leaves it.
-        typeof(GameStartedLayout).GetProperty("LevelState").SetValue(last, LevelState.LevelStarted);
-        last.PortalReached();
-        Assert.True(coop.FirstLevel().GetSaveData(true).unlocked);
+        // The co-op story's last level: its lava, and both players reaching the portal.
+        Level last = EnterLevel(() =>
+        {
+            GameObject lava = Create("Lava", null, null, typeof(TranslatingObject));
+            lava.GetComponent<Priravia.Behaviours.Triggerable>().tagsList = "lava";
+            Create("LavaSoundContainer", lava, null, typeof(FollowObject));
+            CreatePlayer(0, Vector2.zero);
+            CreatePlayer(1, Vector2.zero);
+            CreatePortal(new Vector2(5f, -5f));
+        }, "D", true, 4);
+        Input.PressKey(KeyCode.Space);
+        Input.PressKey(KeyCode.Return);
+        Run(1.2f, () => last.LevelState == LevelState.PortalReached);
+        Assert.True(last.Story.FirstLevel().GetSaveData(true).unlocked);
         Assert.False(GameEngine.Instance.GetStory(false).FirstLevel().GetSaveData(true).unlocked);
     }
 
