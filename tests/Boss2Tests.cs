@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Priravia.Behaviours;
+using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Main;
+using Priravia.Behaviours.Serializable;
 using Priravia.Behaviours.Simple;
 using Priravia.Engine.Tools;
 using UnityEngine;
@@ -28,36 +31,68 @@ public class Boss2Tests : SceneTest
     };
 
     [Fact]
-    public void Boss2PassesToTheNextStageWhenALegIsDestroyedAndAnswersWithAnAngryHeadAttack()
+    public void LegStuckInTheTrapIsDestroyedFromItsSwitchAndTheAngryBossAnswersWithItsHead()
     {
-        Boot();
-        GameObject boss = Create("Boss2", null, null, typeof(Boss2Manager));
-        Build(boss, "Head:Boss2Head VerticalVariation PositionFade VariationInterference MaterialColorFade", "Legs");
-        Set(Child(boss, "Head").GetComponent<Priravia.Behaviours.Fading.MaterialColorFade>(), "material", new Material());
-        for (int i = 0; i < 4; i++) Build(Create("Leg" + i, Child(boss, "Legs"), null, Types("Boss2Leg " + Joint)), Leg);
-        GameObject cave = Marker("CaveMechanisms");
-        Build(cave, "CaveFader", "Gates", "Gears", "ParticleRings", "Torches", "Switch", "Switch/Light#LightChild:SpriteOpacityFade OpacityVariation");
-        GameObject trap = Create("Trap", null, null, typeof(TranslatingObject));
-        Set(trap.GetComponent<Triggerable>(), "tagsList", "Trap");
-        Wake(boss, cave, Marker("HeadAttackArea"), trap, Create("TrapManager", null, null, typeof(Boss2TrapManager)));
-        Boss2Manager manager = boss.GetComponent<Boss2Manager>();
+        Player kora = null;
+        Boss2Manager manager = null;
+        Boss2Leg leg = null;
+        EnterLevel(() =>
+        {
+            kora = CreatePlayer(0, new Vector2(5f, 0f));
+            GameObject boss = Create("Boss2", null, null, typeof(Boss2Manager), typeof(Triggerable));
+            Build(boss, "Head:Boss2Head VerticalVariation PositionFade VariationInterference MaterialColorFade", "Legs");
+            Set(Child(boss, "Head").GetComponent<MaterialColorFade>(), "material", new Material());
+            Set(boss.GetComponent<Triggerable>(), "tagsList", "Underground");
+            for (int i = 0; i < 4; i++) Build(Create("Leg" + i, Child(boss, "Legs"), null, Types("Boss2Leg Triggerable " + Joint)), Leg);
+            manager = boss.GetComponent<Boss2Manager>();
+            leg = Child(boss, "Legs", "Leg0").GetComponent<Boss2Leg>();
+            // The first leg's super attack, and the switch on its sting that destroys it.
+            Boss2AttackPosition super = new Boss2AttackPosition();
+            Set(super, "type", Boss2AttackType.Super);
+            Set(leg, "attackPositions", new List<Boss2AttackPosition> { super });
+            Set(leg.GetComponent<Triggerable>(), "tagsList", "Leg0");
+            GameObject box = Add(Child(leg.gameObject, "Joint", "Sting", "Box"), typeof(BoxCollider2D));
+            box.GetComponent<BoxCollider2D>().isTrigger = true;
+            Set(box.GetComponent<Switch>(), "tagsExpression", "Leg0");
+            // The cave, opened by Bou: the player has gone under it.
+            GameObject cave = Marker("CaveMechanisms");
+            Build(cave, "CaveFader:MaterialOpacityFade", "Gates", "Gates/Gate:TranslatingObject", "Gears", "ParticleRings", "Torches", "Switch", "Switch/Light#LightChild:SpriteOpacityFade OpacityVariation");
+            Set(Child(cave, "CaveFader").GetComponent<MaterialOpacityFade>(), "material", new Material { color = new Color(1f, 1f, 1f, 0f) });
+            GameObject trap = Create("Trap", null, null, typeof(TranslatingObject));
+            Set(trap.GetComponent<Triggerable>(), "tagsList", "Trap");
+            Set(trap.GetComponent<TranslatingObject>(), "moveY", -10f);
+            GameObject trapManager = Create("TrapManager", null, null, typeof(Boss2TrapManager), typeof(Triggerable));
+            Set(trapManager.GetComponent<Triggerable>(), "tagsList", "TrapLever");
+            Marker("HeadAttackArea");
+        });
         int completed = 0;
         manager.StageComplete += () => completed++;
-
-        manager.OnLevelStarted();
-        Run(0.1f); // The first attack is the head's.
-        Boss2Leg leg = boss.GetComponentsInChildren<Boss2Leg>()[1];
+        Switch legSwitch = Child(leg.gameObject, "Joint", "Sting", "Box").GetComponent<Switch>();
         GameObject sting = leg.StingColorFade.gameObject;
-        // The switch the stuck leg shows triggers it.
-        leg.OnTriggered();
+
+        // The player under the cave draws the first leg's super attack; the trap it pulled out holds
+        // the strike, and the leg is stuck in it with its switch shown.
+        Assert.False(legSwitch.TriggerEnabled);
+        manager.OnLevelStarted();
+        Triggerable.TriggerObjectsWithTags("Underground");
+        Triggerable.TriggerObjectsWithTags("TrapLever");
+        Run(6f, () => Posted("Sfx/Boss2/LegStuck"));
+        Assert.True(Posted("Sfx/Boss2/LegStuck"));
+        Assert.True(legSwitch.TriggerEnabled);
+        Assert.False(leg.Destroyed);
+
+        // On the switch, the leg is destroyed and the boss passes to the next stage.
+        kora.transform.position = Vector3.zero;
+        Run(0.1f);
+        Assert.True(leg.Destroyed);
+        Assert.False(legSwitch.TriggerEnabled);
         Assert.Equal(1, manager.Stage);
         Assert.True(Posted("Sfx/Boss2/LegDestroyed"));
-        Assert.Equal(0, completed);
-        // Angry, the boss answers with its head once the first attack is over; that ends the stage.
+        Assert.False(Posted("Sfx/Boss2/HeadAttackCharge"));
+        // Angry, the boss answers with its head once the leg's attack is over; that ends the stage.
         Run(5f, () => completed > 0);
-        Assert.True(Posted("Sfx/Boss2/HeadAttack"));
+        Assert.True(Posted("Sfx/Boss2/HeadAttackCharge"));
         Assert.Equal(1, completed);
-        Assert.Equal(1, manager.Stage);
         // The sting, detached from its leg as it falls, is no longer under the objects built.
         UnityEngine.Object.Destroy(sting);
     }
