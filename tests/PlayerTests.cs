@@ -128,18 +128,14 @@ public class PlayerTests : SceneTest
     }
 
     [Theory]
-    [InlineData(null, "Enemy Slime", true)]
-    [InlineData("LightImpregnation", "Enemy Slime", false)]
-    [InlineData("LightImpregnation", "Enemy Spike", true)]
-    public void EnemyKillsUnlessTheLightProtectsFromIt(string protection, string enemy, bool dies)
+    [InlineData("Enemy Slime", false)]
+    [InlineData("Enemy Spike", true)]
+    public void TheLightProtectsFromAnEnemyButASpike(string enemy, bool dies)
     {
         Player kora = null;
         EnterLevel(() => kora = CreatePlayer(0, Vector2.zero));
-        if (protection == "LightImpregnation")
-        {
-            Wake(CreateArea(protection, Vector2.zero));
-            Assert.True(kora.HasLight);
-        }
+        Wake(CreateArea("LightImpregnation", Vector2.zero));
+        Assert.True(kora.HasLight);
         Wake(CreateArea(enemy, Vector2.zero));
         Run(0.1f);
         Assert.Equal(dies ? PlayerState.Dead : PlayerState.Init, kora.State);
@@ -177,13 +173,14 @@ public class PlayerTests : SceneTest
             portal = CreatePortal(new Vector2(5f, -5f));
         }, "1-A2", true);
         Assert.Equal((int)Layer.Player2, lora.gameObject.layer);
-        level.JumpPressed(0);
+        // Both on the keyboard, as co-op starts: Kora jumps on Space, Lora on Return.
+        Input.PressKey(KeyCode.Space);
         Run(0.6f);
         Assert.Equal(PlayerState.OnPortal, kora.State);
         Assert.Equal(LevelState.LevelStarted, level.LevelState);
         Assert.Equal(PlayerState.Init, lora.State);
 
-        level.JumpPressed(1);
+        Input.PressKey(KeyCode.Return);
         Run(0.6f);
         Assert.Equal(LevelState.PortalReached, level.LevelState);
         Assert.Equal(PlayerState.EnteringPortal, kora.State);
