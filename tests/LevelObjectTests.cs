@@ -224,19 +224,24 @@ public class LevelObjectTests : SceneTest
     }
 
     [Fact]
-    public void PortalDrawsThePlayerInAndCompletesTheLevel()
+    public void PortalOpensOnceItsCrystalIsTakenThenDrawsThePlayerInAndCompletesTheLevel()
     {
         Player kora = null;
         Portal portal = null;
+        Crystal crystal = null;
         Level level = EnterLevel(() =>
         {
             kora = CreatePlayer(0, Vector2.zero);
             portal = CreatePortal(new Vector2(5f, -5f));
+            crystal = CreateTrigger<Crystal>("Crystal", new Vector2(0f, 3f));
         });
-        Assert.False(portal.Open);
         Input.PressKey(KeyCode.Space);
         Run(0.1f);
+        Assert.False(portal.Open);
+        crystal.transform.position = Vector3.zero;
+        Run(Step);
         Assert.True(portal.Open);
+        Assert.Equal(10, UnityEngine.Object.FindObjectsOfType<CrystalShard>().Length);
         Assert.Equal((int)Layer.PlayerTriggers, portal.gameObject.layer);
 
         Run(0.4f);
@@ -248,6 +253,8 @@ public class LevelObjectTests : SceneTest
         Assert.Equal(Vector3.zero, kora.transform.localPosition);
         Assert.True(level.IsPauseMenuOpened());
         Assert.True(Posted("Sfx/Portal/Closing"));
+        // The shards have flown into the portal.
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<CrystalShard>());
     }
 
     /// <summary>The player's body steps onto the areas at the origin, or off them; then frames run.</summary>
