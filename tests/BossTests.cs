@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using Priravia.Behaviours;
 using Priravia.Behaviours.AttackPatterns;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Main;
@@ -89,28 +91,48 @@ public class BossTests : SceneTest
     }
 
     [Fact]
-    public void Boss4FiresItsLaserThenDivesIntoTheLavaWhenTheLevelStarts()
+    public void LavaSkullRisesFiresDivesThenEndsTheLevelOnceTheLavaStops()
     {
-        Boot();
-        GameObject parent = Create("Boss4Parent", null, null);
-        Create("BadBody", parent, null);
-        Create("BadOneShot", parent, null, typeof(ParticleSystem));
-        GameObject boss = Skull("Boss4", parent, typeof(PositionFade));
-        Create("LavaParticles", Child(boss, "Skull", "Top"), null, typeof(ParticleSystem));
-        Add(boss, typeof(Boss4Manager));
-        Wake(parent);
+        GameObject boss = null;
+        Player kora = null;
+        Switch lavaSwitch = null;
+        Level level = EnterLevel(() =>
+        {
+            kora = CreatePlayer(0, Vector2.zero);
+            GameObject parent = Create("Boss4Parent", null, null);
+            BadBody(parent);
+            Create("BadOneShot", parent, null, typeof(ParticleSystem));
+            boss = Skull("Boss4", parent, typeof(PositionFade));
+            Create("LavaParticles", Child(boss, "Skull", "Top"), null, typeof(ParticleSystem));
+            Curves(Add(boss, typeof(Boss4Manager)).GetComponent<Boss4Manager>());
+            GameObject lava = Create("Lava", null, null, typeof(Triggerable), typeof(TranslatingObject), typeof(CollisionNotifier));
+            lava.GetComponent<Triggerable>().tagsList = "lava";
+            Set(lava.GetComponent<TranslatingObject>(), "moveY", 5f);
+            Create("LavaSoundContainer", lava, null, typeof(FollowObject));
+            Create("BossSpawnParticles", Create("LavaTop", lava, null), null, typeof(ParticleSystem));
+            Create("DialogPosition", null, null, typeof(DialogPosition));
+            lavaSwitch = CreateTrigger<Switch>("Switch", new Vector2(0f, 5f), "lava");
+        }, "F");
         GameObject laser = Child(boss, "Skull", "Laser");
-        Assert.False(laser.activeInHierarchy);
-
-        boss.GetComponent<Boss4Manager>().OnLevelStarted();
+        // The skull rises from the lava and screams; then the player's first move starts the level.
+        Run(10f, () => level.LevelState == LevelState.CutsceneComplete);
+        Assert.True(Posted("Sfx/Boss4/Scream"));
+        Input.PressKey(KeyCode.Space);
         Run(4f, () => laser.activeInHierarchy);
-        Assert.True(laser.activeInHierarchy);
-        Assert.False(Posted("Sfx/Boss4/EnterLava"));
+        Assert.Equal(LevelState.LevelStarted, level.LevelState);
         Run(10f, () => Posted("Sfx/Boss4/EnterLava"));
         Assert.False(laser.activeInHierarchy);
-        Assert.True(Posted("Sfx/Boss4/EnterLava"));
         Run(3.1f);
         Assert.Equal(new Vector3(-16f, -23f, 0f), boss.transform.localPosition);
+
+        // The lava rises to its end, where the skull's end script runs: the bad one kills it.
+        Assert.False(Posted("Sfx/Boss4/LastMove"));
+        lavaSwitch.transform.position = kora.transform.position;
+        Run(60f, () => level.LevelState == LevelState.PortalReached);
+        Assert.True(Posted("Sfx/Boss4/Death"));
+        Assert.True(level.SaveData.complete);
+        Run(20f, () => GameEngine.Instance.NextLayout == level.NextLevels[0]);
+        Assert.Same(level.NextLevels[0], GameEngine.Instance.NextLayout);
     }
 
     [Fact]
@@ -154,12 +176,7 @@ public class BossTests : SceneTest
     private static Boss4bManager Boss4b(int orbCount)
     {
         GameObject boss = Create("Boss4b", null, null, typeof(Boss4bManager));
-        GameObject body = Create("BadBody", boss, null, typeof(SpriteRenderer), typeof(SharedMaterialOpacityFade), typeof(PositionFade), typeof(VerticalVariation), typeof(Boss4bBody));
-        Create("Particles", body, "ParticlesChild", typeof(ParticleSystem));
-        foreach (string arm in new[] { "BadLeftArm", "BadRightArm" })
-        {
-            Create("Particles", Create(arm, body, null, typeof(AngleFade), typeof(AngleVariation)), "ParticlesChild", typeof(ParticleSystem));
-        }
+        BadBody(boss);
         Create("BadSpawnPosition", boss, null);
         Create("PatternOrbsFinalPosition", boss, null);
         GameObject orbs = Create("PatternOrbs", boss, null);
@@ -174,6 +191,24 @@ public class BossTests : SceneTest
         return boss.GetComponent<Boss4bManager>();
     }
 
+    /// <summary>The manager's animation curves, straight lines, as the scene sets them.</summary>
+    private static void Curves(Component manager)
+    {
+        foreach (FieldInfo field in manager.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            if (field.FieldType == typeof(AnimationCurve)) field.SetValue(manager, new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
+    }
+
+    /// <summary>The bad one's body with its arms.</summary>
+    private static void BadBody(GameObject parent)
+    {
+        GameObject body = Create("BadBody", parent, null, typeof(SpriteRenderer), typeof(SharedMaterialOpacityFade), typeof(PositionFade), typeof(VerticalVariation), typeof(Boss4bBody));
+        Create("Particles", body, "ParticlesChild", typeof(ParticleSystem));
+        foreach (string arm in new[] { "BadLeftArm", "BadRightArm" })
+        {
+            Create("Particles", Create(arm, body, null, typeof(AngleFade), typeof(AngleVariation)), "ParticlesChild", typeof(ParticleSystem));
+        }
+    }
+
     private static MaterialOpacityFade Attack(GameObject pool) => EnemyTests.Scenery("Scenery", Create("Pattern", pool, null, typeof(AttackPattern)), 0f);
 
     /// <summary>The skull a SkullBossManager looks up under it.</summary>
@@ -186,8 +221,8 @@ public class BossTests : SceneTest
         Create("LaserParticles", skull, "ParticlesChild", typeof(ParticleSystem));
         GameObject orb = Create("LaserEnergyOrb", skull, null, typeof(SpriteOpacityFade), typeof(SizeUniformFade));
         Create("OrbParticles", orb, "ParticlesChild", typeof(ParticleSystem));
-        GameObject top = Create("Top", skull, "Enemy", typeof(PositionFade), typeof(AngleFade));
-        Create("Bot", top, "Enemy", typeof(AngleFade), typeof(AngleVariation));
+        GameObject top = Create("Top", skull, "Enemy", typeof(PositionFade), typeof(AngleFade), typeof(SpriteOpacityFade));
+        Create("Bot", top, "Enemy", typeof(AngleFade), typeof(AngleVariation), typeof(SpriteOpacityFade));
         Create("Aura", top, "LightChild", typeof(SpriteColorFade), typeof(SpriteOpacityFade), typeof(OpacityVariation));
         return boss;
     }
