@@ -112,7 +112,7 @@ public class BossTests : SceneTest
             Create("BossSpawnParticles", Create("LavaTop", lava, null), null, typeof(ParticleSystem));
             Create("DialogPosition", null, null, typeof(DialogPosition));
             lavaSwitch = CreateTrigger<Switch>("Switch", new Vector2(0f, 5f), "lava");
-        }, "F");
+        }, "4-F");
         GameObject laser = Child(boss, "Skull", "Laser");
         // The skull rises from the lava and screams; then the player's first move starts the level.
         Run(10f, () => level.LevelState == LevelState.CutsceneComplete);
