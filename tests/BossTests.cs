@@ -9,6 +9,8 @@ using Priravia.Behaviours.Move;
 using Priravia.Behaviours.Simple;
 using Priravia.Behaviours.Variation;
 using Priravia.Engine.Core;
+using Priravia.Engine.Tools;
+using Priravia.StateMachines;
 using UnityEngine;
 using Xunit;
 
@@ -16,21 +18,47 @@ using Xunit;
 public class BossTests : SceneTest
 {
     [Fact]
-    public void Boss1OpensItsSkullToShootWhenItsAttackTimerRunsOut()
+    public void Boss1SpawnsInItsIntroThenShootsAndGetsBouToDropAFruit()
     {
-        EnterLevel(() => CreatePlayer(0, new Vector2(45f, 10f)));
-        GameObject boss = Skull("Boss1", null, typeof(MoveTo));
-        Add(boss, typeof(Boss1Manager));
-        Wake(boss);
-        AngleFade skull = Child(boss, "Skull", "Top").GetComponent<AngleFade>();
+        Player kora = null;
+        GameObject boss = null;
+        Animator spawn = null;
+        Level level = EnterLevel(() =>
+        {
+            kora = CreatePlayer(0, new Vector2(30f, 10f));
+            CreatePortal(new Vector2(70f, 10f));
+            Create("FruitSpawn", null, null, typeof(Boss1FruitSpawnLocation)).transform.position = new Vector3(35f, 20f, 0f);
+            Create("FruitDrop", null, null, typeof(Boss1FruitDropLocation)).transform.position = new Vector3(34f, 10f, 0f);
+            boss = Skull("Boss1", null, typeof(MoveTo));
+            Boss1Manager manager = Add(boss, typeof(Boss1Manager)).GetComponent<Boss1Manager>();
+            Curves(manager);
+            spawn = Create("Spawn", null, null, typeof(Animator)).GetComponent<Animator>();
+            spawn.AddBehaviour(new StandardStateBehaviour(), "Spawn");
+            Set(manager, "bossSpawnAnimator", spawn);
+            foreach (string fade in new[] { "backgroundFade", "bossBodyFade", "bossArmFade", "bossHandFade" })
+                Set(manager, fade, Create(fade, null, null, typeof(SpriteOpacityFade)).GetComponent<SpriteOpacityFade>());
+        }, "1-D");
 
-        boss.GetComponent<Boss1Manager>().OnLevelStarted();
-        Run(1.9f);
-        Assert.False(Posted("Sfx/Boss1/BulletLaunch") || skull.IsFading());
-        // The bullet is not spawned: its prefab is scene content not written.
-        Run(0.2f, () => Posted("Sfx/Boss1/BulletLaunch"));
-        Assert.True(Posted("Sfx/Boss1/BulletLaunch"));
-        Assert.True(skull.IsFading());
+        // Kora lands by the player; the boss spawns and screams, and its scream clip ends.
+        Run(60f, () => Posted("Sfx/Boss1/ScreamIntro"));
+        Assert.True(Posted("Sfx/Cutscene/KoraLanding"));
+        spawn.Play("Default");
+        Run(10f, () => level.LevelState == LevelState.CutsceneComplete);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Kora>());
+        Assert.True(kora.gameObject.activeInHierarchy && boss.transform.GetChildWithName("Skull").gameObject.activeInHierarchy);
+
+        // The fight: a bullet flies left every two seconds; Bou takes a fruit to its drop place.
+        Input.PressKey(KeyCode.Space);
+        Run(2.5f, () => Find<Boss1Bullet>() != null);
+        Boss1Bullet bullet = Find<Boss1Bullet>();
+        float x = bullet.transform.position.x;
+        Run(0.2f);
+        Assert.True(bullet.transform.position.x < x);
+        Run(15f, () => Find<Boss1Fruit>()?.gameObject.layer == (int)Layer.PlayerBullets);
+        Boss1Fruit fruit = Find<Boss1Fruit>();
+        Assert.Null(fruit.transform.parent);
+        Assert.Equal(new Vector2(34f, 10f), (Vector2)fruit.transform.position);
+        Assert.True(Posted("Sfx/Boss1/FruitSpawn"));
     }
 
     [Fact]
@@ -190,6 +218,8 @@ public class BossTests : SceneTest
         Wake(boss);
         return boss.GetComponent<Boss4bManager>();
     }
+
+    private static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault();
 
     /// <summary>The manager's animation curves, straight lines, as the scene sets them.</summary>
     private static void Curves(Component manager)
