@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using Fabric;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Main;
 using Priravia.Behaviours.Simple;
 using Priravia.Behaviours.Variation;
+using Priravia.Engine.Core;
 using Priravia.Engine.Tools;
 using UnityEngine;
 using Xunit;
@@ -41,28 +43,36 @@ public class Boss3bTests : SceneTest
     };
 
     [Fact]
-    public void Boss3bLosesTheLaserFightOnceItsStartedBeamIsPushedBackWithNoTorchLit()
+    public void Boss3bLosesTheLaserFightOnceItsBeamIsPushedBackWithNoTorchLit()
     {
-        Boot();
-        GameObject boss = Boss3b();
+        GameObject boss = null;
+        Level level = EnterLevel(() =>
+        {
+            CreatePlayer(0, new Vector2(-10f, 0f));
+            Create("DialogPosition", null, null, typeof(DialogPosition));
+            boss = Boss3b();
+        }, "3-Ge");
         Boss3bManager manager = boss.GetComponent<Boss3bManager>();
         Boss3bLaser bouLaser = Child(boss, "LaserFight", "BouLaser").GetComponent<Boss3bLaser>();
-        manager.LaserFightProgress = 0.002f;
-        Run(0.5f);
-        Assert.Equal(0.002f, manager.LaserFightProgress);
 
-        // Started by the level, the fight pushes the companion's beam back by 0.006 of the bar a
+        // The intro: Bou takes his place behind the shield and speaks, then both beams fire and clash.
+        Run(30f, () => level.LevelState == LevelState.CutsceneComplete);
+        Assert.Equal(2, Count("Sfx/Boss3b/LaserFire", EventAction.PlaySound));
+        Assert.Equal(0.33f, manager.LaserFightProgress);
+        Assert.True(Vector2.Distance(Child(boss, "BouShield").transform.position, Bou.Instance.transform.position) < 1f);
+
+        // Started by the player, the fight pushes the companion's beam back by 0.006 of the bar a
         // second with no torch lit; at 0 the companion's beam disappears.
-        manager.OnLevelStarted();
-        Run(0.2f);
-        Assert.InRange(manager.LaserFightProgress, 0.0007f, 0.0009f);
+        Input.PressKey(KeyCode.Space);
+        Run(1f);
+        Assert.InRange(manager.LaserFightProgress, 0.3235f, 0.3255f);
         Assert.False(bouLaser.IsFading());
-        Run(0.2f, () => manager.LaserFightProgress == 0f);
+        Run(60f, () => manager.LaserFightProgress == 0f);
         Run(Step);
         Assert.True(bouLaser.IsFading());
     }
 
-    /// <summary>The boss with its parts (and each laser's), woken.</summary>
+    /// <summary>The boss with its parts (and each laser's).</summary>
     private static GameObject Boss3b()
     {
         GameObject boss = Create("Boss3b", null, null, typeof(Boss3bManager));
@@ -80,7 +90,6 @@ public class Boss3bTests : SceneTest
             Add(at, components);
         }
         foreach (string orb in new[] { "LightOrb", "ShadowOrb" }) Set(Child(boss, orb).GetComponent<MaterialOpacityFade>(), "material", new Material());
-        Wake(boss);
         return boss;
     }
 }
