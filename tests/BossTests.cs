@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Fabric;
 using Priravia.Behaviours;
 using Priravia.Behaviours.AttackPatterns;
 using Priravia.Behaviours.Fading;
@@ -20,12 +21,12 @@ public class BossTests : SceneTest
     [Fact]
     public void Boss1SpawnsInItsIntroThenShootsAndGetsBouToDropAFruit()
     {
-        Player kora = null;
+        Player player = null;
         GameObject boss = null;
         Animator spawn = null;
         Level level = EnterLevel(() =>
         {
-            kora = CreatePlayer(0, new Vector2(30f, 10f));
+            player = CreatePlayer(0, new Vector2(30f, 10f));
             CreatePortal(new Vector2(70f, 10f));
             Create("FruitSpawn", null, null, typeof(Boss1FruitSpawnLocation)).transform.position = new Vector3(35f, 20f, 0f);
             Create("FruitDrop", null, null, typeof(Boss1FruitDropLocation)).transform.position = new Vector3(34f, 10f, 0f);
@@ -45,9 +46,9 @@ public class BossTests : SceneTest
         spawn.Play("Default");
         Run(10f, () => level.LevelState == LevelState.CutsceneComplete);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<Kora>());
-        Assert.True(kora.gameObject.activeInHierarchy && boss.transform.GetChildWithName("Skull").gameObject.activeInHierarchy);
+        Assert.True(player.gameObject.activeInHierarchy && boss.transform.GetChildWithName("Skull").gameObject.activeInHierarchy);
 
-        // The fight: a bullet flies left every two seconds; Bou takes a fruit to its drop place.
+        // The fight: two seconds in, a bullet flies left; the boss goes on shooting as Bou takes a fruit to its drop place.
         Input.PressKey(KeyCode.Space);
         Run(2.5f, () => Find<Boss1Bullet>() != null);
         Boss1Bullet bullet = Find<Boss1Bullet>();
@@ -59,6 +60,7 @@ public class BossTests : SceneTest
         Assert.Null(fruit.transform.parent);
         Assert.Equal(new Vector2(34f, 10f), (Vector2)fruit.transform.position);
         Assert.True(Posted("Sfx/Boss1/FruitSpawn"));
+        Assert.True(Count("Sfx/Boss1/BulletLaunch", EventAction.PlaySound) > 1);
     }
 
     [Fact]
