@@ -1,5 +1,8 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using Fabric;
+using Priravia.Behaviours;
 using Priravia.Behaviours.AttackPatterns;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Main;
@@ -7,6 +10,8 @@ using Priravia.Behaviours.Move;
 using Priravia.Behaviours.Simple;
 using Priravia.Behaviours.Variation;
 using Priravia.Engine.Core;
+using Priravia.Engine.Tools;
+using Priravia.StateMachines;
 using UnityEngine;
 using Xunit;
 
@@ -14,21 +19,48 @@ using Xunit;
 public class BossTests : SceneTest
 {
     [Fact]
-    public void Boss1OpensItsSkullToShootWhenItsAttackTimerRunsOut()
+    public void Boss1SpawnsInItsIntroThenShootsAndGetsBouToDropAFruit()
     {
-        EnterLevel(() => CreatePlayer(0, new Vector2(45f, 10f)));
-        GameObject boss = Skull("Boss1", null, typeof(MoveTo));
-        Add(boss, typeof(Boss1Manager));
-        Wake(boss);
-        AngleFade skull = Child(boss, "Skull", "Top").GetComponent<AngleFade>();
+        Player player = null;
+        GameObject boss = null;
+        Animator spawn = null;
+        Level level = EnterLevel(() =>
+        {
+            player = CreatePlayer(0, new Vector2(30f, 10f));
+            CreatePortal(new Vector2(70f, 10f));
+            Create("FruitSpawn", null, null, typeof(Boss1FruitSpawnLocation)).transform.position = new Vector3(35f, 20f, 0f);
+            Create("FruitDrop", null, null, typeof(Boss1FruitDropLocation)).transform.position = new Vector3(34f, 10f, 0f);
+            boss = Skull("Boss1", null, typeof(MoveTo));
+            Boss1Manager manager = Add(boss, typeof(Boss1Manager)).GetComponent<Boss1Manager>();
+            Curves(manager);
+            spawn = Create("Spawn", null, null, typeof(Animator)).GetComponent<Animator>();
+            spawn.AddBehaviour(new StandardStateBehaviour(), "Spawn");
+            Set(manager, "bossSpawnAnimator", spawn);
+            foreach (string fade in new[] { "backgroundFade", "bossBodyFade", "bossArmFade", "bossHandFade" })
+                Set(manager, fade, Create(fade, null, null, typeof(SpriteOpacityFade)).GetComponent<SpriteOpacityFade>());
+        }, "1-D");
 
-        boss.GetComponent<Boss1Manager>().OnLevelStarted();
-        Run(1.9f);
-        Assert.False(Posted("Sfx/Boss1/BulletLaunch") || skull.IsFading());
-        // The bullet is not spawned: its prefab is scene content not written.
-        Run(0.2f, () => Posted("Sfx/Boss1/BulletLaunch"));
-        Assert.True(Posted("Sfx/Boss1/BulletLaunch"));
-        Assert.True(skull.IsFading());
+        // Kora lands by the player; the boss spawns and screams, and its scream clip ends.
+        Run(60f, () => Posted("Sfx/Boss1/ScreamIntro"));
+        Assert.True(Posted("Sfx/Cutscene/KoraLanding"));
+        spawn.Play("Default");
+        Run(10f, () => level.LevelState == LevelState.CutsceneComplete);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Kora>());
+        Assert.True(player.gameObject.activeInHierarchy && boss.transform.GetChildWithName("Skull").gameObject.activeInHierarchy);
+
+        // The fight: two seconds in, a bullet flies left; the boss goes on shooting as Bou takes a fruit to its drop place.
+        Input.PressKey(KeyCode.Space);
+        Run(2.5f, () => Find<Boss1Bullet>() != null);
+        Boss1Bullet bullet = Find<Boss1Bullet>();
+        float x = bullet.transform.position.x;
+        Run(0.2f);
+        Assert.True(bullet.transform.position.x < x);
+        Run(15f, () => Find<Boss1Fruit>()?.gameObject.layer == (int)Layer.PlayerBullets);
+        Boss1Fruit fruit = Find<Boss1Fruit>();
+        Assert.Null(fruit.transform.parent);
+        Assert.Equal(new Vector2(34f, 10f), (Vector2)fruit.transform.position);
+        Assert.True(Posted("Sfx/Boss1/FruitSpawn"));
+        Assert.True(Count("Sfx/Boss1/BulletLaunch", EventAction.PlaySound) > 1);
     }
 
     [Fact]
@@ -89,28 +121,48 @@ public class BossTests : SceneTest
     }
 
     [Fact]
-    public void Boss4FiresItsLaserThenDivesIntoTheLavaWhenTheLevelStarts()
+    public void LavaSkullRisesFiresDivesThenEndsTheLevelOnceTheLavaStops()
     {
-        Boot();
-        GameObject parent = Create("Boss4Parent", null, null);
-        Create("BadBody", parent, null);
-        Create("BadOneShot", parent, null, typeof(ParticleSystem));
-        GameObject boss = Skull("Boss4", parent, typeof(PositionFade));
-        Create("LavaParticles", Child(boss, "Skull", "Top"), null, typeof(ParticleSystem));
-        Add(boss, typeof(Boss4Manager));
-        Wake(parent);
+        GameObject boss = null;
+        Player kora = null;
+        Switch lavaSwitch = null;
+        Level level = EnterLevel(() =>
+        {
+            kora = CreatePlayer(0, Vector2.zero);
+            GameObject parent = Create("Boss4Parent", null, null);
+            BadBody(parent);
+            Create("BadOneShot", parent, null, typeof(ParticleSystem));
+            boss = Skull("Boss4", parent, typeof(PositionFade));
+            Create("LavaParticles", Child(boss, "Skull", "Top"), null, typeof(ParticleSystem));
+            Curves(Add(boss, typeof(Boss4Manager)).GetComponent<Boss4Manager>());
+            GameObject lava = Create("Lava", null, null, typeof(Triggerable), typeof(TranslatingObject), typeof(CollisionNotifier));
+            lava.GetComponent<Triggerable>().tagsList = "lava";
+            Set(lava.GetComponent<TranslatingObject>(), "moveY", 5f);
+            Create("LavaSoundContainer", lava, null, typeof(FollowObject));
+            Create("BossSpawnParticles", Create("LavaTop", lava, null), null, typeof(ParticleSystem));
+            Create("DialogPosition", null, null, typeof(DialogPosition));
+            lavaSwitch = CreateTrigger<Switch>("Switch", new Vector2(0f, 5f), "lava");
+        }, "4-F");
         GameObject laser = Child(boss, "Skull", "Laser");
-        Assert.False(laser.activeInHierarchy);
-
-        boss.GetComponent<Boss4Manager>().OnLevelStarted();
+        // The skull rises from the lava and screams; then the player's first move starts the level.
+        Run(10f, () => level.LevelState == LevelState.CutsceneComplete);
+        Assert.True(Posted("Sfx/Boss4/Scream"));
+        Input.PressKey(KeyCode.Space);
         Run(4f, () => laser.activeInHierarchy);
-        Assert.True(laser.activeInHierarchy);
-        Assert.False(Posted("Sfx/Boss4/EnterLava"));
+        Assert.Equal(LevelState.LevelStarted, level.LevelState);
         Run(10f, () => Posted("Sfx/Boss4/EnterLava"));
         Assert.False(laser.activeInHierarchy);
-        Assert.True(Posted("Sfx/Boss4/EnterLava"));
         Run(3.1f);
         Assert.Equal(new Vector3(-16f, -23f, 0f), boss.transform.localPosition);
+
+        // The lava rises to its end, where the skull's end script runs: the bad one kills it.
+        Assert.False(Posted("Sfx/Boss4/LastMove"));
+        lavaSwitch.transform.position = kora.transform.position;
+        Run(60f, () => level.LevelState == LevelState.PortalReached);
+        Assert.True(Posted("Sfx/Boss4/Death"));
+        Assert.True(level.SaveData.complete);
+        Run(20f, () => GameEngine.Instance.NextLayout == level.NextLevels[0]);
+        Assert.Same(level.NextLevels[0], GameEngine.Instance.NextLayout);
     }
 
     [Fact]
@@ -154,12 +206,7 @@ public class BossTests : SceneTest
     private static Boss4bManager Boss4b(int orbCount)
     {
         GameObject boss = Create("Boss4b", null, null, typeof(Boss4bManager));
-        GameObject body = Create("BadBody", boss, null, typeof(SpriteRenderer), typeof(SharedMaterialOpacityFade), typeof(PositionFade), typeof(VerticalVariation), typeof(Boss4bBody));
-        Create("Particles", body, "ParticlesChild", typeof(ParticleSystem));
-        foreach (string arm in new[] { "BadLeftArm", "BadRightArm" })
-        {
-            Create("Particles", Create(arm, body, null, typeof(AngleFade), typeof(AngleVariation)), "ParticlesChild", typeof(ParticleSystem));
-        }
+        BadBody(boss);
         Create("BadSpawnPosition", boss, null);
         Create("PatternOrbsFinalPosition", boss, null);
         GameObject orbs = Create("PatternOrbs", boss, null);
@@ -174,6 +221,26 @@ public class BossTests : SceneTest
         return boss.GetComponent<Boss4bManager>();
     }
 
+    private static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault();
+
+    /// <summary>The manager's animation curves, straight lines, as the scene sets them.</summary>
+    private static void Curves(Component manager)
+    {
+        foreach (FieldInfo field in manager.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            if (field.FieldType == typeof(AnimationCurve)) field.SetValue(manager, new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f)));
+    }
+
+    /// <summary>The bad one's body with its arms.</summary>
+    private static void BadBody(GameObject parent)
+    {
+        GameObject body = Create("BadBody", parent, null, typeof(SpriteRenderer), typeof(SharedMaterialOpacityFade), typeof(PositionFade), typeof(VerticalVariation), typeof(Boss4bBody));
+        Create("Particles", body, "ParticlesChild", typeof(ParticleSystem));
+        foreach (string arm in new[] { "BadLeftArm", "BadRightArm" })
+        {
+            Create("Particles", Create(arm, body, null, typeof(AngleFade), typeof(AngleVariation)), "ParticlesChild", typeof(ParticleSystem));
+        }
+    }
+
     private static MaterialOpacityFade Attack(GameObject pool) => EnemyTests.Scenery("Scenery", Create("Pattern", pool, null, typeof(AttackPattern)), 0f);
 
     /// <summary>The skull a SkullBossManager looks up under it.</summary>
@@ -186,8 +253,8 @@ public class BossTests : SceneTest
         Create("LaserParticles", skull, "ParticlesChild", typeof(ParticleSystem));
         GameObject orb = Create("LaserEnergyOrb", skull, null, typeof(SpriteOpacityFade), typeof(SizeUniformFade));
         Create("OrbParticles", orb, "ParticlesChild", typeof(ParticleSystem));
-        GameObject top = Create("Top", skull, "Enemy", typeof(PositionFade), typeof(AngleFade));
-        Create("Bot", top, "Enemy", typeof(AngleFade), typeof(AngleVariation));
+        GameObject top = Create("Top", skull, "Enemy", typeof(PositionFade), typeof(AngleFade), typeof(SpriteOpacityFade));
+        Create("Bot", top, "Enemy", typeof(AngleFade), typeof(AngleVariation), typeof(SpriteOpacityFade));
         Create("Aura", top, "LightChild", typeof(SpriteColorFade), typeof(SpriteOpacityFade), typeof(OpacityVariation));
         return boss;
     }
