@@ -9,8 +9,9 @@
 // Every key is optional. A component type is found by full name (or simple name) in the loaded
 // assemblies; a Transform type (RectTransform) replaces the object's Transform. The components that
 // [RequireComponent] asks for are added when missing. A field (any access level, in the type or a
-// base; or else a settable property, such as a collider's isTrigger or size) takes: a number, string, bool, enum name, array, a struct as an array of its public fields
-// in order (Color [r, g, b, a]), a struct or class as an object of named fields, and an asset
+// base; or else a settable property, such as a collider's isTrigger or size) takes: a number,
+// string, bool, enum name, array, a struct as an array of its public fields in order
+// (Color [r, g, b, a]), a struct or class as an object of named fields, and an asset
 // (Material, AudioMixer, ...) a name, loaded as Resources.Load does. An Animator's entry may also
 // list its state behaviours, "behaviours": [ { "type": ..., "state": "StateName", "fields": { ... } } ],
 // and the triggers that lead to a state of another name, "transitions": { "Trigger": "StateName" }.
