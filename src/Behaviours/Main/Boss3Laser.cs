@@ -120,9 +120,9 @@ namespace Priravia.Behaviours.Main
             Vector2 source = (Vector2)this.transform.position + dir * RAYCAST_START;
             // const raycast to laser particles to avoid false hit points
             RaycastHit2D hit = Physics2D.Raycast(source, dir, float.PositiveInfinity, LayerMasks.Platforms);
-            // A miss leaves the beam at its last length. Skipping an unchanged hit point avoids
-            // rewriting the same transforms each step.
-            if (hit.collider != null && hit.point != lastHit)
+            // A miss leaves the beam at its last length. A hit always updates the transforms,
+            // since the boss may move even when the hit point stays the same.
+            if (hit.collider != null)
             {
                 lastHit = hit.point;
                 // update beam and particle position (not rotation because the beam stays always horizontal)

@@ -76,9 +76,9 @@ namespace Priravia.Behaviours.Main
                 var raycast = Physics2D.Raycast((Vector2) transform.position + ray * RAYCAST_START, ray,
                     float.PositiveInfinity, LayerMasks.Platforms);
 
-                // Sprite and particles are only repositioned when the hit point moves, avoiding
-                // work every physics step.
-                if (raycast.collider != null && raycast.point != lastHit)
+                // Sprite and particles are repositioned on every hit, since the emitter may move
+                // even when the hit point stays the same.
+                if (raycast.collider != null)
                 {
                     lastHit = raycast.point;
 
