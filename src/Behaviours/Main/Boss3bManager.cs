@@ -998,7 +998,10 @@ namespace Priravia.Behaviours.Main
                 Destroy(bou.gameObject);
             }
             dialog.FadeOut(0f);
-            skipMessage.FadeOut(0f);
+            if (skipMessage != null)
+            {
+                skipMessage.FadeOut(0f);
+            }
             RemoveAllLights();
 
             yield return timer.WaitFor(LIGHT_ORB_SPAWN_DELAY);
