@@ -84,7 +84,7 @@ namespace Priravia.Behaviours.Main
             {
                 verticalVar.StopVariation();
             };
-            positionFade.FadeOutComplete += delegate
+            positionFade.FadeInComplete += delegate
             {
                 verticalVar.ResetVariationAndActivate(true, true);
             };
