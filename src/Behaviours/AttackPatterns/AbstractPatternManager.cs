@@ -44,10 +44,5 @@ namespace Priravia.Behaviours.AttackPatterns
 		{
 			return activePatterns.Count > 0;
 		}
-
-		public bool HasTwoActivePatterns()
-		{
-			return activePatterns.Count >= 2;
-		}
 	}
 }

@@ -352,7 +352,7 @@ namespace Priravia.Behaviours.Main
                         this.StopSound("Sfx/Boss4b/ActivateOrb");
 
                         // wait until no attack patterns are left active
-                        yield return new WaitWhile(SingletonBehaviour<AttackPatternManager>.Instance.HasTwoActivePatterns);
+                        yield return new WaitWhile(SingletonBehaviour<AttackPatternManager>.Instance.HasActivePattern);
 
                         // boss leaves
                         if (!patternOrbs.Any())
