@@ -104,11 +104,12 @@ namespace Priravia.Behaviours.Move
 					else
 					{
 						// A second request while already changing direction cancels the change.
-						// Rotation resumes at once, and assigning the value back brings the flag
-						// to what it was.
+						// Rotation resumes at once, and the flag keeps its value since the
+						// pending change never flipped it.
 						if ( this.State == RotationState.ChangingDirection )
 						{
 							this.State = RotationState.Rotating;
+							return;
 						}
 						this.invertDirection = value;
 					}
