@@ -162,8 +162,8 @@ namespace Priravia.Behaviours.Move
 
 			// Inside SlowDistance the speed cap falls linearly from MaxSpeed toward MinSpeed.
 			// Example: slow 30, min 2, max 180, 15 deg left gives 2 + 178 * 0.5 = 91 deg/s. A
-			// SlowDistance of 0 only reaches here when abs is 0, and 0/0 gives NaN.
-			float newMaxSpeed = abs > this.SlowDistance ? this.MaxSpeed : this.MinSpeed + ( this.MaxSpeed - this.MinSpeed ) * abs / this.SlowDistance;
+			// SlowDistance of 0 never reaches the division.
+			float newMaxSpeed = abs >= this.SlowDistance ? this.MaxSpeed : this.MinSpeed + ( this.MaxSpeed - this.MinSpeed ) * abs / this.SlowDistance;
 
 			if ( this.Acceleration == 0 )
 			{
