@@ -76,7 +76,7 @@ namespace Priravia.Behaviours.Other
 			this.spriteRenderer.sortingOrder = this.orderInLayerDuringCutscene;
 
 			// Sprites that should appear during the cutscene start fully transparent; visible ones
-			// are left as they are and never faded.
+			// are left as they are and only get an instant fade at fade-in.
 			if ( !this.visibleFromStart )
 			{
 				this.opacityFade.SetCurrentValueToMin();
@@ -96,6 +96,11 @@ namespace Priravia.Behaviours.Other
 				{
 					this.opacityFade.FadeIn( fadeInTime );
 				}
+			}
+			else
+			{
+				// An instant fade lets the fade complete, so the opacity variation resumes.
+				this.opacityFade.FadeIn( 0 );
 			}
 		}
 
