@@ -35,9 +35,10 @@ namespace Priravia.Behaviours.Simple
 
 		protected void OnDestroy()
 		{
-			// Removes by key, so destroying a rejected duplicate also unregisters the original
-			// holding that key.
-			instances.Remove(GetKey());
+			// Removes by key only when this object is the one registered under that key.
+			V registered;
+			if (instances.TryGetValue(GetKey(), out registered) && ReferenceEquals(registered, this))
+				instances.Remove(GetKey());
 			Do1_OnDestroy();
 		}
 
