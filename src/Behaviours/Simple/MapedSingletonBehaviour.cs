@@ -39,10 +39,16 @@ namespace Priravia.Behaviours.Simple
 
 		protected void OnDestroy()
 		{
-			// Any keyed instance being destroyed clears Instance, even when it was not the chosen
-			// one.
-			Instance = null;
-			instances.Remove(GetKey());
+			// Only the chosen instance clears Instance when destroyed.
+			if (ReferenceEquals(Instance, this))
+			{
+				Instance = null;
+			}
+			V registered;
+			if (instances.TryGetValue(GetKey(), out registered) && ReferenceEquals(registered, this))
+			{
+				instances.Remove(GetKey());
+			}
 			Do1_OnDestroy();
 		}
 
