@@ -51,6 +51,7 @@ namespace Priravia.Behaviours.Simple {
 						// Width over height; a target with zero y scale gives an infinite or NaN
 						// ratio.
 						this.LevelRatio = this.LevelWidth / this.LevelHeight;
+						this.WindowWidth = 0f;
 					} else {
 						Debug.LogError("MainCamera error: CameraTarget is null.");
 					}
@@ -87,8 +88,8 @@ namespace Priravia.Behaviours.Simple {
 
 		private void UpdateCamera() {
 			if (this.CameraTarget != null) {
-				// Recomputes only when the screen size changes; window values start at 0, so the
-				// first call always runs.
+				// Recomputes when the screen size changes or a new target resets the window width
+				// to 0; window values start at 0, so the first call always runs.
 				if (this.WindowWidth != Screen.width || this.WindowHeight != Screen.height) {
 					this.WindowWidth = (float)Screen.width;
 					this.WindowHeight = (float)Screen.height;
