@@ -56,6 +56,19 @@ public class ProgressTests : SceneTest
     }
 
     [Fact]
+    public void StarsCountOnlyInTheirOwnDifficulty()
+    {
+        // Every star of the solo story taken in normal mode, none in hard mode.
+        GameBoot.Boot();
+        Story story = GameEngine.Instance.GetStory(false);
+        foreach (World world in story.Worlds)
+            foreach (Level level in world.Levels)
+                level.GetSaveData(false).collectablePickedUp = true;
+        Assert.True(story.AllStars(false));
+        Assert.False(story.AllStars(true));
+    }
+
+    [Fact]
     public void ResetClearsTheProgress()
     {
         GameBoot.Boot();

@@ -134,9 +134,8 @@ namespace Priravia.Engine.Core
 			int count = 0;
 			foreach (Level level in starList)
 			{
-				// Reads the save for the current mode, not for the list requested, so the hardcore
-				// count may reflect normal saves.
-				if (level.SaveData.collectablePickedUp)
+				// Reads the save for the requested mode, matching the list.
+				if (level.GetSaveData(hardcore).collectablePickedUp)
 					++count;
 			}
 			return count;
