@@ -11,7 +11,7 @@ using Priravia.Engine.Save;
 using Priravia.Engine.Tools;
 using Xunit;
 
-// Options as the menus change them, saved, and read back by the next start (a damaged file too).
+// Options as the menus change them, saved, and read back by the next start (a damaged file too, kept aside).
 public class OptionsBootTests : IDisposable
 {
     [Fact]
@@ -41,6 +41,8 @@ public class OptionsBootTests : IDisposable
         Assert.Contains("Exception: System.Runtime.Serialization.SerializationException", GameBoot.Reboot(1));
         Assert.Equal(100, OptionsData.Settings.MusicVolume.Volume);
         Assert.NotEqual("damaged", File.ReadAllText(OptionsFile()));
+        // The damaged file is kept beside the fresh one.
+        Assert.Equal("damaged", File.ReadAllText(OptionsFile() + ".bak"));
     }
 
     private static string OptionsFile() => Path.Combine(SingletonBehaviour<Platform>.Instance.SaveDirectoryPath(), "Options.dat");

@@ -42,7 +42,11 @@ namespace Priravia.Engine.Save
 				}
 			}
 			catch(FileNotFoundException e) { UnityEngine.Debug.LogWarning(e.Message); }
-			catch(Exception e) { UnityEngine.Debug.LogException(e); }
+			catch(Exception e) {
+				UnityEngine.Debug.LogException(e);
+				try { File.Copy(filePath, filePath + ".bak", true); }
+				catch(Exception copyException) { UnityEngine.Debug.LogException(copyException); }
+			}
 			return success;
 		}
 
