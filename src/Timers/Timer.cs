@@ -108,9 +108,10 @@ namespace Priravia.Timers
         /// </summary>
         public void SaveTimeSinceStarted()
         {
+            float remainingTime = this.RemainingTime;
             this.AddedTime = this.TimeSinceStarted;
             if (this.Running)
-                this.Start(this.RemainingTime);
+                this.Start(remainingTime);
         }
 
         public bool IsDone()
@@ -131,6 +132,7 @@ namespace Priravia.Timers
                 if (this.TimeSinceStarted > this.Duration)
                 {
                     this.Running = false;
+                    this.StopTime = this.CurrentTime;
                     return true;
                 }
                 else
