@@ -9,9 +9,17 @@ namespace Priravia.UI
     /// </summary>
     public class SelectorResolution : Selector
     {
+        private static Resolution CurrentResolution()
+        {
+            Resolution resolution = Screen.currentResolution;
+            resolution.width = Screen.width;
+            resolution.height = Screen.height;
+            return resolution;
+        }
+
         protected sealed override string StringValue()
         {
-            return Screen.currentResolution.ToString();
+            return CurrentResolution().ToString();
         }
 
         protected sealed override bool TranslateValue()
@@ -21,15 +29,15 @@ namespace Priravia.UI
 
         protected sealed override void SelectNext()
         {
-            // Screen.currentResolution is matched against the list; the refresh rate is not passed
+            // The current window size is matched against the list; the refresh rate is not passed
             // on to SetResolution.
-            Resolution nextResolution = Screen.resolutions.NextElement(Screen.currentResolution);
+            Resolution nextResolution = Screen.resolutions.NextElement(CurrentResolution());
             Screen.SetResolution(nextResolution.width, nextResolution.height, Screen.fullScreen);
         }
 
         protected sealed override void SelectPrevious()
         {
-            Resolution nextResolution = Screen.resolutions.PreviousElement(Screen.currentResolution);
+            Resolution nextResolution = Screen.resolutions.PreviousElement(CurrentResolution());
             Screen.SetResolution(nextResolution.width, nextResolution.height, Screen.fullScreen);
         }
     }
