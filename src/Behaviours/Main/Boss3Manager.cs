@@ -471,7 +471,7 @@ namespace Priravia.Behaviours.Main
                     // 0.15, 0.3) = 0.255 s. This needs at least three children under Explosions.
                     for(int i = 3; i < explosions.Count; i++)
                     {
-					    yield return attackTimer.WaitFor(Mathf.Lerp(0.3f, 0.15f, (float)i / (float)explosions.Count));
+					    yield return attackTimer.WaitFor(Mathf.Lerp(0.3f, 0.15f, (float)i / explosions.Count));
                         SpawnExplosion(explosions[i], "Sfx/Boss3/HeadExplosion");
                     }
 

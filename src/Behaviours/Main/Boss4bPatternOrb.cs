@@ -55,7 +55,7 @@ namespace Priravia.Behaviours.Main
             // Spreads the orbs along the float cycle, in the range [0,1). Example: 4 orbs give 0,
             // 0.25, 0.5, 0.75 vertically, and horizontally 0.25, 0.5, 0.75, 0, using VAR_OFFSET
             // and wrapping with % 1.
-            float orbSpeed = (float)orbIndex / (float)orbCount;
+            float orbSpeed = (float)orbIndex / orbCount;
             verticalVar.Cycle = orbSpeed;
             horizontalVar.Cycle = (orbSpeed + VAR_OFFSET) % 1;
             verticalVar.Active = true;

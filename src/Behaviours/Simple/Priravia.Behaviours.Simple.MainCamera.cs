@@ -91,8 +91,8 @@ namespace Priravia.Behaviours.Simple {
 				// Recomputes when the screen size changes or a new target resets the window width
 				// to 0; window values start at 0, so the first call always runs.
 				if (this.WindowWidth != Screen.width || this.WindowHeight != Screen.height) {
-					this.WindowWidth = (float)Screen.width;
-					this.WindowHeight = (float)Screen.height;
+					this.WindowWidth = Screen.width;
+					this.WindowHeight = Screen.height;
 					this.WindowRatio = this.WindowWidth / this.WindowHeight;
 					// Window at least as wide as the level: fit height. Example: level 40x30,
 					// window 16:9, size 15.

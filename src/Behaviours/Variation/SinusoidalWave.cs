@@ -10,7 +10,7 @@ namespace Priravia.Behaviours.Variation {
 		public float getValue(float cycle, float pulseWidth, AnimationCurve curve) {
 			if (pulseWidth == 0)
 			{
-				return (float)Mathf.Sin(cycle * 2 * Mathf.PI);
+				return Mathf.Sin(cycle * 2 * Mathf.PI);
 			}
 			else
 			{
@@ -21,7 +21,7 @@ namespace Priravia.Behaviours.Variation {
 				{
 					// Dividing by 1 - pulseWidth compresses the sine so the remaining slopes still
 					// reach ±1 exactly where a plateau begins.
-					return (float)Mathf.Sin(cycle / (1f - pulseWidth) * 2 * Mathf.PI);
+					return Mathf.Sin(cycle / (1f - pulseWidth) * 2 * Mathf.PI);
 				}
 				else if (cycle <= 0.25 + duration)
 				{
@@ -31,7 +31,7 @@ namespace Priravia.Behaviours.Variation {
 				{
 					// Shifting by pulseWidth/2 removes the first plateau's length so the falling
 					// slope picks up where the sine would have been.
-					return (float)Mathf.Sin((cycle - (pulseWidth / 2f)) / (1f - pulseWidth) * 2 * Mathf.PI);
+					return Mathf.Sin((cycle - (pulseWidth / 2f)) / (1f - pulseWidth) * 2 * Mathf.PI);
 				}
 				else if (cycle <= 0.75 + duration)
 				{
@@ -41,7 +41,7 @@ namespace Priravia.Behaviours.Variation {
 				{
 					// Shifting by the full pulseWidth removes both plateaus, so the cycle ends at
 					// 0 again.
-					return (float)Mathf.Sin((cycle - pulseWidth) / (1f - pulseWidth) * 2 * Mathf.PI);
+					return Mathf.Sin((cycle - pulseWidth) / (1f - pulseWidth) * 2 * Mathf.PI);
 				}
 			}
 		}

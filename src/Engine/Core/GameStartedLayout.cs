@@ -214,7 +214,7 @@ namespace Priravia.Engine.Core
             {
                 // With shortcuts enabled the co-op setting picks the player; a negative index
                 // means the click is ignored.
-                if ((bool)OptionsData.Settings.ShortcutsEnabled)
+                if (OptionsData.Settings.ShortcutsEnabled)
                 {
                     playerIndex = Option<CoopControls>.CurrentValue.LeftClickIndex();
                 }
