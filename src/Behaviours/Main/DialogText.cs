@@ -166,7 +166,7 @@ namespace Priravia.Behaviours.Main
 			// Font size scales with camera zoom relative to an orthographic size of 15: size 30 at
 			// orthographic size 7.5 gives 15. The cast truncates toward zero.
 			textComponent.fontSize =
-				(int) (fontSize * (SingletonBehaviour<MainCamera>.Instance.OrthographicSize / 15f));
+				(int) (fontSize * (SingletonBehaviour<MainCamera>.Instance.OrthographicSize / MainCamera.REFERENCE_ORTHOGRAPHIC_SIZE));
 		}
 		
 		// Public methods: -----------------------------
