@@ -223,10 +223,10 @@ namespace Priravia.Behaviours.Main
 
                 // Skull emerge from the lava.
                 this.PlaySound("Sfx/Boss4/Arrival");
-                PlayRockFallSound(4f);
-                SingletonBehaviour<MainCamera>.Instance.Shake(4f, 1f);
-                topAngleFade.FadeOut(4f);
-                positionFade.FadeIn(4f);
+                PlayRockFallSound(INIT_MOVE_TIME);
+                SingletonBehaviour<MainCamera>.Instance.Shake(INIT_MOVE_TIME, 1f);
+                topAngleFade.FadeOut(INIT_MOVE_TIME);
+                positionFade.FadeIn(INIT_MOVE_TIME);
                 yield return new WaitWhile(positionFade.IsFading);
                 lavaParticles.SetEmissionEnabled(false);
                 bossSpawnParticles.SetEmissionEnabled(false);

@@ -896,8 +896,7 @@ namespace Priravia.Behaviours.Main
                 Achievement.Jump100.Unlock(null);
             }
 
-            // Caps JumpLevel at 7, which matches MAX_JUMP_LEVEL.
-            if (JumpLevel < 7)
+            if (JumpLevel < MAX_JUMP_LEVEL)
             {
                 ++JumpLevel;
             }
