@@ -31,8 +31,6 @@ namespace Priravia.Behaviours.Main
         private bool visible;
         private bool activated;
 
-        private Vector2 lastHit;
-
         public bool Visible
         {
             get { return visible; }
@@ -93,8 +91,6 @@ namespace Priravia.Behaviours.Main
             }
             RegisterParticleSystems(particles);
 
-            lastHit = this.transform.position;
-
             // These are called directly because the properties' setters skip equal values and
             // would never run for the initial false state.
             UpdateLaserPosition();
@@ -124,7 +120,7 @@ namespace Priravia.Behaviours.Main
             // since the boss may move even when the hit point stays the same.
             if (hit.collider != null)
             {
-                lastHit = hit.point;
+                Vector2 lastHit = hit.point;
                 // update beam and particle position (not rotation because the beam stays always horizontal)
                 float dist = Vector2.Distance(this.transform.position, lastHit);
                 // The laser points along local -X, so children sit at negative local X. Sparks go

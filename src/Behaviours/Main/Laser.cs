@@ -27,8 +27,6 @@ namespace Priravia.Behaviours.Main
         private Transform particlesChild;
         private ParticleSystem particles;
 
-        private Vector2 lastHit;
-
         [FormerlySerializedAs("startsActive")]
         [Tooltip("If true the laser is active by default, if false it must be activated later by another script.")]
         [SerializeField]
@@ -61,8 +59,6 @@ namespace Priravia.Behaviours.Main
             particlesChild = this.GetChildWithTag("ParticlesChild");
             particles = particlesChild.GetComponent<ParticleSystem>();
 
-            lastHit = transform.position;
-
             // Applies the serialized starting state at load, including its sounds.
             UpdateLaser();
         }
@@ -80,7 +76,7 @@ namespace Priravia.Behaviours.Main
                 // even when the hit point stays the same.
                 if (raycast.collider != null)
                 {
-                    lastHit = raycast.point;
+                    Vector2 lastHit = raycast.point;
 
                     float magnitude;
 
