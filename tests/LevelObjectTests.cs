@@ -100,6 +100,23 @@ public class LevelObjectTests : SceneTest
     }
 
     [Fact]
+    public void FallingRockRumblesOnlyWhileTheCameraShakes()
+    {
+        Boot();
+        GameObject rock = Create("Rock", null, null, typeof(Triggerable), typeof(TranslatingSolidBlock));
+        rock.GetComponent<Triggerable>().tagsList = "Rock13";
+        Set(rock.GetComponent<TranslatingSolidBlock>(), "moveY", -3f);
+        Wake(rock);
+
+        Triggerable.TriggerObjectsWithTags("Rock13");
+        Run(1.9f);
+        Assert.True(Posted("Sfx/RockFall"));
+        Assert.False(Posted("Sfx/RockFall", EventAction.StopSound));
+        Run(0.2f);
+        Assert.True(Posted("Sfx/RockFall", EventAction.StopSound));
+    }
+
+    [Fact]
     public void WaterRisesByItsLevelChangeWithItsBottomKeptAndFallsBack()
     {
         Boot();

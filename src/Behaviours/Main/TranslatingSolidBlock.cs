@@ -22,6 +22,7 @@ namespace Priravia.Behaviours.Main {
 			// Shake lasts SHAKE_DURATION, the same length as the timer created in Do3_Awake.
 			SingletonBehaviour<MainCamera>.Instance.Shake(SHAKE_DURATION, 1.0f, false);
 			Fabric.EventManager.Instance.PostEvent(ROCK_FALL_SOUND, gameObject);
+			StartCoroutine(StopSoundAfterDelay());
 		}
 
 		private IEnumerator<object> StopSoundAfterDelay() {
