@@ -42,11 +42,12 @@ namespace Priravia.Behaviours.Simple
         }
 
         /// <summary>
-        /// Clears the slot even if another part has since taken it.
+        /// Clears the slot only when this part still holds it.
         /// </summary>
         protected void OnDestroy()
         {
-            levelParts[index] = null;
+            if (ReferenceEquals(levelParts[index], this))
+                levelParts[index] = null;
         }
 
     } // LevelPart
