@@ -117,6 +117,24 @@ public class LevelObjectTests : SceneTest
     }
 
     [Fact]
+    public void DestroyingAReplacedBouOrLevelPartLeavesItsSuccessorRegistered()
+    {
+        EnterLevel(() => CreatePlayer(0, Vector2.zero), "1-A2");
+        Bou first = Bou.Instance;
+        Bou second = Layout.CreateGameObject("Prefabs/InGame/Bou", first.transform.parent).GetComponent<Bou>();
+        LevelPart firstPart = Part("First"), secondPart = Part("Second");
+        Wake(firstPart.gameObject);
+        Wake(secondPart.gameObject);
+
+        UnityEngine.Object.Destroy(first.gameObject);
+        UnityEngine.Object.Destroy(firstPart.gameObject);
+        Run(Step);
+        Assert.False(Bou.Destroyed);
+        Assert.Same(second, Bou.Instance);
+        Assert.Same(secondPart, LevelPart.LevelPartAt(0));
+    }
+
+    [Fact]
     public void WaterRisesByItsLevelChangeWithItsBottomKeptAndFallsBack()
     {
         Boot();
@@ -309,6 +327,14 @@ public class LevelObjectTests : SceneTest
         Create("FoamParticles", pool, null, typeof(ParticleSystem));
         Create("BubbleParticles", pool, null, typeof(ParticleSystem));
         return pool.GetComponent<Water>();
+    }
+
+    /// <summary>A level part at index 0, with the camera target a scene gives it.</summary>
+    private static LevelPart Part(string name)
+    {
+        GameObject part = Create(name, null, null, typeof(LevelPart));
+        Create("CameraTarget", Create("BasicStuff", part, null), "CameraTarget", typeof(CameraTarget));
+        return part.GetComponent<LevelPart>();
     }
 
     private static TranslatingObject Block(string name, string tags, float moveX)

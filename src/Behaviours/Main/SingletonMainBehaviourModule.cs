@@ -26,9 +26,9 @@ namespace Priravia.Behaviours.Main
 
         protected sealed override void OnDestroy()
         {
-            // Clears Instance even if another object took over since, so Destroyed then reads
-            // true.
-            Instance = null;
+            // Only the current instance clears Instance when destroyed.
+            if (ReferenceEquals(Instance, this))
+                Instance = null;
             Do1_OnDestroy();
         }
 
