@@ -301,7 +301,7 @@ namespace Priravia.Behaviours.Main
             yield return timer.WaitFor(2);
 
             dialog.NaratorSays("Level S 2-H D1", new DialogCoords(mainCamera.GetPosition(0.05F, 0.8F), 0.5F, 0F), new DialogParams(true, null, 3f, 1f, 1f));
-            yield return new WaitUntil(kora.IsFading);
+            yield return new WaitWhile(kora.IsFading);
 
             kora.GoSitting();
             yield return new WaitUntil(kora.IsSitting);
