@@ -233,7 +233,7 @@ namespace Priravia.Behaviours.Main
             sizeFade.MaxValue = new Vector2(1f, width);
             // The pointer shrinks, waits, then grows to full beam width over fadeInTime. Its out
             // and wait phases line up with the opacity blink.
-            sizeFade.BlinkOut(POINTER_FADE_OUT_TIME, POINTER_FADE_OUT_TIME, fadeInTime);
+            sizeFade.BlinkOut(POINTER_FADE_OUT_TIME, POINTER_WAIT_TIME, fadeInTime);
             // The beam becomes damaging only after the blink ends, so the thin pointer phase never
             // hurts. Only the first fade is checked, since all of them blink with the same
             // timings.
