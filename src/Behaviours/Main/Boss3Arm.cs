@@ -580,11 +580,10 @@ namespace Priravia.Behaviours.Main
             armPositionFade.CustomCurve = curve;
             armPositionFade.FadeIn(fadeInTime);
 
-            // Both arm fades send the angle fades out; only the position fade changes direction.
             foreach (AngleFade fade in angleFades)
             {
                 fade.CustomCurve = curve;
-                fade.FadeOut(fadeInTime);
+                fade.FadeIn(fadeInTime);
             }
         }
 
