@@ -98,7 +98,8 @@ public class EnemyTests : SceneTest
         GameObject pattern = Pattern(out GameObject manager);
         GameObject block = Create("Block", pattern, null, typeof(SpriteRenderer), typeof(SharedMaterialOpacityFade), typeof(PositionFade), typeof(BlockAttack));
         block.transform.localPosition = new Vector3(3f, 0f, 0f);
-        Create("Particles", block, "ParticlesChild", typeof(ParticleSystem));
+        block.transform.localScale = new Vector3(4f, 1f, 1f);
+        GameObject particles = Create("Particles", block, "ParticlesChild", typeof(ParticleSystem));
         GameObject spikes = Create("Spikes", block, "Enemy Spike", typeof(ParticleSystem));
         BlockAttackAction move = new BlockAttackAction();
         Set(move, "moveTo", new Vector2(4f, 1f));
@@ -106,6 +107,8 @@ public class EnemyTests : SceneTest
         Set(block.GetComponent<BlockAttack>(), "invertIfPlayerOnRight", true);
         Set(block.GetComponent<BlockAttack>(), "disappearAfter", 1f);
         Wake(manager);
+        // Its dust grows with the root of its area: 5 a second for each unit, 10 for 4 by 1.
+        Assert.Equal(10f, particles.GetComponent<ParticleSystem>().emission.rateOverTime.constant);
 
         AttackPatternManager.Instance.ActivatePatternFromPool(0, 0);
         Run(0.5f);

@@ -222,9 +222,8 @@ namespace Priravia.Behaviours.AttackPatterns
 
 		protected static float ComputeParticlesRateOverTime(float shapeWidth, float shapeHeight)
 		{
-			// Only the height is used, since the square root of a square gives its absolute value;
-			// for a height of 2 the rate is 10.
-			return PARTICLES_RATE_OVER_TIME * Mathf.Sqrt(shapeHeight * shapeHeight);
+			// The rate grows with the square root of the area; for a 2 by 2 shape the rate is 10.
+			return PARTICLES_RATE_OVER_TIME * Mathf.Sqrt(shapeWidth * shapeHeight);
 		}
 	}
 }

@@ -41,7 +41,7 @@ namespace Priravia.Behaviours.AttackPatterns
 			}
 
 			Particles = this.GetChildWithTag("ParticlesChild").GetComponent<ParticleSystem>();
-			// The emission rate scales with the block's world height.
+			// The emission rate scales with the block's world size.
 			Particles.SetEmissionRateOverTime(ComputeParticlesRateOverTime(
 				transform.lossyScale.x, transform.lossyScale.y));
 
