@@ -108,12 +108,10 @@ namespace Priravia.Behaviours
 
 		protected virtual void Do2_Awake(){}
 
-		/// <summary>
-		/// This override never calls Do1_OnDestroy, so work placed there does not run on destroy.
-		/// </summary>
 		protected sealed override void OnDestroy()
 		{
 			instances.Remove((T)this);
+			Do1_OnDestroy();
 		}
 
 		protected virtual void Do1_OnDestroy(){}
