@@ -17,8 +17,9 @@ namespace Priravia.UI
 
         public SelectableTextController(Text textComponent, TextExpression expression, Observable<bool> selected) : base(textComponent, expression)
         {
-            // The colour is applied only when Selected changes, not at construction.
+            // The colour is applied at construction and again whenever Selected changes.
             this.Selected = selected.Register(this.UpdateTextFormat);
+            this.UpdateTextFormat();
         }
 
         private void UpdateTextFormat()
