@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Priravia.Behaviours.Fading;
 using Priravia.Behaviours.Move;
 using Priravia.Behaviours.Variation;
+using Priravia.Engine.Tools;
 using UnityEngine;
 using Xunit;
 
@@ -221,6 +222,27 @@ public class VisualBehaviourTests : SceneTest
         Assert.False(rotate.Active);
         rotate.StopRotate();
         Assert.Equal(1, completed);
+    }
+
+    [Fact]
+    public void AngleFadeOnABodyTurnsItByItsLocalAngleUnderARotatedGrandparent()
+    {
+        Boot();
+        GameObject grandparent = Create("Grandparent", null, null);
+        grandparent.transform.eulerAngles = new Vector3(0f, 0f, 90f);
+        GameObject arm = Create("Arm", Create("Parent", grandparent, null), null, typeof(Rigidbody2D), typeof(AngleFade));
+        arm.layer = (int)Layer.Enemies;
+        arm.GetComponent<Rigidbody2D>().gravityScale = 0f;
+        AngleFade fade = arm.GetComponent<AngleFade>();
+        Set(fade, "important", true);
+        Set(fade, "maxValue", 10f);
+        Wake(grandparent);
+
+        // The body turns by world angles: the local 10 is 100 in the world.
+        fade.FadeIn(0.5f);
+        Run(1f);
+        Assert.Equal(10f, arm.transform.localEulerAngles.z, 3);
+        Assert.Equal(100f, arm.transform.eulerAngles.z, 3);
     }
 
     /// <summary>A vertical variation of magnitude 2 around y 5, woken without a frame: where it

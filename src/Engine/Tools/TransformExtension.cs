@@ -63,7 +63,7 @@ namespace Priravia.Engine.Tools
 
         #region AngleConversion
         /// <summary>
-        /// Adds only the parent's own local z rotation, not rotations further up the hierarchy.
+        /// Adds the parent's world z rotation, which holds every rotation further up the hierarchy.
         /// </summary>
         public static float RelativeToAbsoluteAngle(this Transform transform, float angle)
         {
@@ -88,12 +88,12 @@ namespace Priravia.Engine.Tools
         /// </summary>
         public static float TransformAngle(this Transform transform, float angle)
         {
-            return angle + transform.localEulerAngles.z;
+            return angle + transform.eulerAngles.z;
         }
 
         public static float InverseTransformAngle(this Transform transform, float angle)
         {
-            return angle - transform.localEulerAngles.z;
+            return angle - transform.eulerAngles.z;
         }
         #endregion
 
