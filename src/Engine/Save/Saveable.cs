@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using Priravia.Engine.Tools;
@@ -36,6 +37,7 @@ namespace Priravia.Engine.Save
 			try {
 				using(FileStream stream = File.Open(filePath, FileMode.Open)) {
 					BinaryFormatter formatter = new BinaryFormatter();
+					formatter.Binder = new SaveBinder();
 					Container = (C)formatter.Deserialize(stream);
 					UnityEngine.Debug.Log("Successfully loaded file '" + filePath + "'.");
 					success = true;
@@ -69,6 +71,30 @@ namespace Priravia.Engine.Save
 		{
 			Container = new C();
 			Save();
+		}
+
+		/// <summary>
+		/// Binds only the types a save holds: the game's own, primitives and strings, and the
+		/// generic collections, arrays and comparers made of them. Any other type stops the load.
+		/// </summary>
+		private sealed class SaveBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if(type == null || !IsSaveType(type)) {
+					throw new SerializationException("Type '" + typeName + "' is not allowed in a save file.");
+				}
+				return type;
+			}
+
+			private static bool IsSaveType(Type type)
+			{
+				if(type.IsArray) return IsSaveType(type.GetElementType());
+				if(type.IsPrimitive || type == typeof(string) || type.Assembly == typeof(C).Assembly) return true;
+				return type.IsGenericType && type.Namespace == "System.Collections.Generic"
+					&& Array.TrueForAll(type.GetGenericArguments(), IsSaveType);
+			}
 		}
 	}
 }
