@@ -112,6 +112,20 @@ public class VisualBehaviourTests : SceneTest
     }
 
     [Fact]
+    public void ColourFadeIgnoringAlphaKeepsTheAlphaToItsEnd()
+    {
+        Boot();
+        GameObject sprite = Create("Colour", null, null, typeof(SpriteColorFade));
+        sprite.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0.5f);
+        Set(sprite.GetComponent<SpriteColorFade>(), "ignoreAlphaValue", true);
+        Wake(sprite);
+
+        sprite.GetComponent<SpriteColorFade>().FadeIn(0.1f);
+        Run(0.2f);
+        Assert.Equal(new Color(0f, 0f, 0f, 0.5f), sprite.GetComponent<SpriteRenderer>().color);
+    }
+
+    [Fact]
     public void VariationStartsAtItsOffsetEitherMovingOrKeepingTheValue()
     {
         Boot();

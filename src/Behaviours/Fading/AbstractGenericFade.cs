@@ -231,8 +231,9 @@ namespace Priravia.Behaviours.Fading
 			}
 		}
 		
-		public sealed override void SetCurrentValueToMax(){this.CurrentValue = this.MaxValue;}
-		public sealed override void SetCurrentValueToMin(){this.CurrentValue = this.MinValue;}
+		// Through LerpValue, so that a colour fade that ignores alpha keeps it at the end too.
+		public sealed override void SetCurrentValueToMax(){this.CurrentValue = this.LerpValue(this.MaxValue, this.MaxValue, 1f);}
+		public sealed override void SetCurrentValueToMin(){this.CurrentValue = this.LerpValue(this.MinValue, this.MinValue, 1f);}
 		
 		/// <summary>
 		/// The timer restarts for every phase, so each duration is measured from the start of its
