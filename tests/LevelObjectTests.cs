@@ -100,6 +100,23 @@ public class LevelObjectTests : SceneTest
     }
 
     [Fact]
+    public void ResizingBlockTriggeredInstantlyMidResizeStaysAtItsNewSize()
+    {
+        Boot();
+        GameObject block = Create("Grower", null, null, typeof(Triggerable), typeof(ResizingObject));
+        block.GetComponent<Triggerable>().tagsList = "Grow13";
+        Set(block.GetComponent<ResizingObject>(), "resizeFactor", new Vector2(2f, 3f));
+        Wake(block);
+
+        Triggerable.TriggerObjectsWithTags("Grow13");
+        Run(0.5f);
+        Triggerable.TriggerObjectsWithTagsInstantly("Grow13");
+        Assert.False(block.GetComponent<ResizingObject>().Moving);
+        Run(1f);
+        Assert.Equal(Vector3.one, block.transform.localScale);
+    }
+
+    [Fact]
     public void FallingRockRumblesOnlyWhileTheCameraShakes()
     {
         Boot();

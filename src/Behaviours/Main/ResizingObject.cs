@@ -57,7 +57,7 @@ namespace Priravia.Behaviours.Main
         protected virtual void Do2_OnTriggered() {}
 
         /// <summary>
-        /// Jumps straight to the end size with no fade, so no FadeComplete is relied on here.
+        /// Jumps straight to the end size and stops any resize still under way.
         /// </summary>
         protected sealed override void Do1_OnTriggeredInstantly()
         {
@@ -67,6 +67,7 @@ namespace Priravia.Behaviours.Main
             else {
                 resize.SetCurrentValueToMin();
             }
+            resize.StopFade();
         }
         #endregion
     }
